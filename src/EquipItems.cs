@@ -1,0 +1,34 @@
+using UnityEngine;
+
+[AddComponentMenu("NGUI/Examples/Equip Items")]
+public class EquipItems : MonoBehaviour
+{
+	public int[] itemIDs;
+
+	void Start ()
+	{
+		if (itemIDs != null && itemIDs.Length > 0)
+		{
+			InvEquipment eq = GetComponent<InvEquipment>();
+			if (eq == null) eq = gameObject.AddComponent<InvEquipment>();
+
+			int qualities = 12;
+
+			for (int i = 0, imax = itemIDs.Length; i < imax; ++i)
+			{
+				var id = itemIDs[i];
+				InvBaseItem bi = InvDatabase.FindByID(id);
+
+				if (bi != null)
+				{
+					InvGameItem item = new InvGameItem(id, bi);
+					item.quality = (InvGameItem.Quality)Random.Range(0, qualities);
+					item.itemLevel = NGUITools.RandomRange(bi.minItemLevel, bi.maxItemLevel);
+					eq.Equip(item);
+				}
+				else Debug.LogWarning("Can't resolve the item ID of " + id);
+			}
+		}
+		Destroy(this);
+	}
+}
