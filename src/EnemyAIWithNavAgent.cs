@@ -1,5 +1,4 @@
 using System.Collections;
-using Pathfinding;
 using UnityEngine;
 using PathologicalGames;
 using System.Collections.Generic;

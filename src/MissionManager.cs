@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using xData;
 
 /// <summary>
 /// Singleton that owns every map's mission rotation. Each map shows MapMissionsCount active

@@ -1,7 +1,6 @@
 using System;
 using IAP;
 using Lanbenex;
-using TANK;
 using UnityEngine;
 
 // 主UI代碼

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Lanbenex;
-using TANK;
 using UnityEngine;
 
 public class PlayerDetails

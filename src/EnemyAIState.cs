@@ -1,0 +1,12 @@
+public enum EnemyAIState
+{
+	Init,
+	Rushing,
+	Patrol,
+	Following,
+	Attacking,
+	Damaged,
+	Freezing,
+	Succeed,
+	Dead
+}

@@ -1,0 +1,4 @@
+namespace IAP
+{
+    public enum IAPStore { Google, Apple }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface IBuilding
+{
+	bool isAlive { get; }
+	Vector3 BuildingPosition { get; }
+	void Damage(float damage);
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface IEnemyAI
+{
+	EnemyAIState AIState { get; }
+	Transform EnemyTransform { get; }
+	bool isAlive { get; }
+}

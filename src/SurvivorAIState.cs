@@ -1,0 +1,9 @@
+public enum SurvivorAIState
+{
+	Init,
+	Runing,
+	Damaged,
+	Freezing,
+	Saved,
+	Dead
+}

@@ -1,0 +1,30 @@
+// Stand-in for NGUI's inventory example InvGameItem: one owned item, a base item with a quality and a level.
+public class InvGameItem
+{
+	public enum Quality { Broken, Cursed, Damaged, Worn, Sturdy, Polished, Improved, Crafted, Superior, Enchanted, Epic, Legendary }
+
+	public Quality quality = Quality.Sturdy;
+	public int itemLevel = 1;
+
+	int mBaseItemID;
+	InvBaseItem mBaseItem;
+
+	public InvGameItem(int id, InvBaseItem bi)
+	{
+		mBaseItemID = id;
+		mBaseItem = bi;
+	}
+
+	public int baseItemID { get { return mBaseItemID; } }
+
+	public InvBaseItem baseItem
+	{
+		get
+		{
+			if (mBaseItem == null) mBaseItem = InvDatabase.FindByID(mBaseItemID);
+			return mBaseItem;
+		}
+	}
+
+	public string name { get { return baseItem == null ? null : quality + " " + baseItem.name; } }
+}

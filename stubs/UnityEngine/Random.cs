@@ -1,0 +1,14 @@
+// Stand-in for Unity's Random (UnityEngine): pseudo-random numbers.
+namespace UnityEngine
+{
+	public static class Random
+	{
+		static System.Random rng = new System.Random();
+		public static float value => (float)rng.NextDouble();
+		public static float Range(float min, float max) => min + (max - min) * value;
+		public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
+		public static Vector3 insideUnitSphere { get { Vector3 v; do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f); return v; } }
+		public static Vector3 onUnitSphere { get { Vector3 v; do v = insideUnitSphere; while (v.sqrMagnitude < 1E-4f); return v.normalized; } }
+		public static Quaternion rotation => Quaternion.AngleAxis(Range(0f, 360f), onUnitSphere);
+	}
+}
