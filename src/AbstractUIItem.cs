@@ -29,9 +29,14 @@ public abstract class AbstractUIItem : MonoBehaviour
 
 	protected virtual void Awake()
 	{
-		shop = NGUITools.FindInParents<GunsUIController>(transform);
 		EventDelegate.Add(CheckedToggle.onChange, OnToggleItemsValueChange);
 		UIEventListener.Get(PurchaseWithCoinsButton).onClick = OnPurchaseWithCoinsButtonClicked;
+	}
+
+	// At Start, since a pooled row wakes when instantiated, before it is put under the shop's grid.
+	void Start()
+	{
+		shop = NGUITools.FindInParents<GunsUIController>(transform);
 	}
 
 	public virtual void RefreshUI()

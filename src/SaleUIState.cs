@@ -37,7 +37,7 @@ public class SaleUIState : UIState
     {
 		if(ok)
 		SaleAddition.BuyNewPack ( val =>{
-			if( val ) OnCloseButtonClicked ();
+			if( val && ok ) OnCloseButtonClicked ();
 		});
     }
 
@@ -45,7 +45,7 @@ public class SaleUIState : UIState
     {
 		if(ok)
 		SaleAddition.BuyEpicPack( val =>{
-			if( val ) OnCloseButtonClicked ();
+			if( val && ok ) OnCloseButtonClicked ();
 		});
     }
 }

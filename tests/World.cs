@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 
 // Builds what a scene or prefab would hold, on a fresh stand-in world, and plays the host's part (frames, taps).
-public static class World
+public static partial class World
 {
 	public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
 

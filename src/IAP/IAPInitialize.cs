@@ -358,7 +358,7 @@ public class IAPInitialize : MonoBehaviour
 
 
         }
-        void OnDestory()
+        void OnDestroy()
         {
             OpenIABEventManager.billingSupportedEvent -= billingSupportedEvent;
             OpenIABEventManager.billingNotSupportedEvent -= billingNotSupportedEvent;

@@ -14,20 +14,16 @@ namespace UnityEngine
 		internal bool asset, keep, activeField = true;
 		public int layer;
 		public string tag = "Untagged";
-		public bool CompareTag(string tag) => this.tag == tag;
 
-		public GameObject() : this("New Game Object") { }
-		public GameObject(string name, params Type[] components)
+		public GameObject(string name)
 		{
 			this.name = name;
 			var t = new Transform { gameObject = this };
 			this.components.Add(t);
 			Host.objects.Add(this);
-			foreach (var c in components) AddComponent(c);
 		}
 
 		public Transform transform => (Transform)components[0];
-		public GameObject gameObject => this;
 
 		public bool activeSelf { get => activeField; internal set => activeField = value; }
 		internal bool ActiveChain => activeField && (transform.parentField == null || transform.parentField.gameObject.ActiveChain);
@@ -60,7 +56,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => GetComponent(typeof(T)) is T t ? t : default;
 		public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
-		public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
 		public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
 		public Component[] GetComponents(Type type) => components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
 
@@ -82,11 +77,9 @@ namespace UnityEngine
 		public T[] GetComponentsInParent<T>(bool includeInactive = false) => Parents().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();
 
 		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => Send(new[] { this }, methodName, value, options);
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) => SendMessageUpwards(methodName, null, options);
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => Send(Parents(), methodName, value, options);
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => Send(Tree(false), methodName, parameter, options);
+		public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver) => Send(new[] { this }, methodName, value, options);
+		public void SendMessageUpwards(string methodName, SendMessageOptions options) => Send(Parents(), methodName, null, options);
+		public void BroadcastMessage(string methodName, SendMessageOptions options) => Send(Tree(false), methodName, null, options);
 
 		void Send(IEnumerable<GameObject> targets, string methodName, object value, SendMessageOptions options)
 		{

@@ -56,7 +56,7 @@ namespace UnityEngine
 		{
 			var go = asset as GameObject ?? (asset as Component)?.gameObject;
 			if (go != null && go.transform.parent == null && !go.asset) MakePrefab(go);
-			resources.Insert(0, (path, asset));
+			resources.Add((path, asset));
 		}
 		public static GameObject NewPrefab(string name) => new GameObject(name) { asset = true };
 		public static GameObject MakePrefab(GameObject go)
@@ -99,7 +99,6 @@ namespace UnityEngine
 
 		static void Load((string name, bool additive, AsyncOperation op) l)
 		{
-			if (!l.op.allowSceneActivation) { l.op.progress = 0.9f; return; }
 			loads.Remove(l);
 			if (!scenes.TryGetValue(l.name, out var build)) Debug.LogError("Scene '" + l.name + "' is not part of this build (scenes are not written)");
 			else

@@ -16,9 +16,6 @@ namespace UnityEngine
 			return Host.StartCoroutine(this, e, methodName);
 		}
 		public void StopCoroutine(string methodName) { foreach (var c in Host.coroutines.Where(c => c.owner == this && c.methodName == methodName)) c.done = true; }
-		public void StopCoroutine(IEnumerator routine) { foreach (var c in Host.coroutines.Where(c => c.owner == this && c.routine == routine)) c.done = true; }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopAllCoroutines() { foreach (var c in Host.coroutines.Where(c => c.owner == this)) c.done = true; }
 
 		public static void print(object message) => Debug.Log(message);
 	}

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Object (UnityEngine): names, ids, destroyed objects equal null, Instantiate copies hierarchies, Destroy at the end of the frame, Find.
+// Stand-in for Unity's Object (UnityEngine): names, destroyed objects equal null, Instantiate copies hierarchies (references into the copy remapped), Destroy at the end of the frame, Find.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,8 +8,6 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		static int nextId;
-		int id = ++nextId;
 		string _name;
 		internal bool destroyed, dying;
 
@@ -18,7 +16,6 @@ namespace UnityEngine
 			get => this is Component c ? c.gameObject?._name : _name;
 			set { if (this is Component c) c.gameObject._name = value; else _name = value; }
 		}
-		public int GetInstanceID() => id;
 		public override string ToString() => (name ?? "") + " (" + GetType().FullName + ")";
 
 		static bool Dead(Object o) => (object)o == null || o.destroyed;
@@ -28,10 +25,8 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original) => Clone(original, null, null);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, position, rotation);
-		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null);
 
 		public static void Destroy(Object obj, float t = 0f) { if (obj) Host.destroyQueue.Add((obj, Time.time + t)); }
-		public static void DestroyImmediate(Object obj) => Host.DestroyNow(obj);
 		public static void DontDestroyOnLoad(Object target)
 		{
 			var go = target as GameObject ?? (target as Component)?.gameObject;
@@ -62,7 +57,6 @@ namespace UnityEngine
 			if (srcGo == null)
 			{
 				var copy = (Object)original.MemberwiseClone();
-				copy.id = ++nextId;
 				copy._name = original._name + "(Clone)";
 				return copy;
 			}

@@ -1,4 +1,4 @@
-// Stand-in for Unity's PlayerPrefs (UnityEngine): preferences kept in a line file under persistentDataPath.
+// Stand-in for Unity's PlayerPrefs (UnityEngine): preferences kept in a line file (type, key, value) under persistentDataPath, written on each change.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -22,29 +22,21 @@ namespace UnityEngine
 				values = new Dictionary<string, object>();
 				loadedFrom = File;
 				if (System.IO.File.Exists(loadedFrom))
-					foreach (var line in System.IO.File.ReadAllLines(loadedFrom))
-					{
-						var p = line.Split('\t');
-						if (p.Length != 3) continue;
-						var v = Unesc(p[2]);
-						values[Unesc(p[1])] = p[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture) : p[0] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
-					}
+					foreach (var p in System.IO.File.ReadAllLines(loadedFrom).Select(l => l.Split('\t')).Where(p => p.Length == 3))
+						values[Unesc(p[1])] = p[0] == "i" ? int.Parse(p[2], CultureInfo.InvariantCulture) : (object)float.Parse(p[2], CultureInfo.InvariantCulture);
 				return values;
 			}
 		}
-		static void Set(string key, object value) { Values[key] = value; Save(); }
+		static void Set(string key, object value)
+		{
+			Values[key] = value;
+			System.IO.File.WriteAllLines(File, Values.Select(p => (p.Value is int ? "i" : "f") + "\t" + Esc(p.Key) + "\t" + System.Convert.ToString(p.Value, CultureInfo.InvariantCulture)));
+		}
 		internal static void Forget() => values = null;
 
 		public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
 		public static void SetInt(string key, int value) => Set(key, value);
 		public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
 		public static void SetFloat(string key, float value) => Set(key, value);
-		public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-		public static void SetString(string key, string value) => Set(key, value ?? "");
-		public static bool HasKey(string key) => Values.ContainsKey(key);
-		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
-		public static void Save() => System.IO.File.WriteAllLines(File, Values.Select(p =>
-			(p.Value is int ? "i" : p.Value is float ? "f" : "s") + "\t" + Esc(p.Key) + "\t" + Esc(System.Convert.ToString(p.Value, CultureInfo.InvariantCulture))));
 	}
 }

@@ -11,12 +11,11 @@ namespace UnityEngine
 
 		public static Object Load(string path) => Load(path, typeof(Object));
 		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-		public static Object Load(string path, Type systemTypeInstance) =>
-			Host.resources.Where(r => r.path == path).Select(r => Pick(r.asset, systemTypeInstance)).FirstOrDefault(o => o != null);
+		static Object Load(string path, Type systemTypeInstance) =>
+			Host.resources.Where(r => r.path == path).Select(r => Pick(r.asset, systemTypeInstance)).LastOrDefault(o => o != null);
 
-		public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
 		public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-		public static Object[] LoadAll(string path, Type systemTypeInstance)
+		static Object[] LoadAll(string path, Type systemTypeInstance)
 		{
 			var prefix = path.TrimEnd('/') + "/";
 			return Host.resources.Where(r => r.path == path || path == "" || r.path.StartsWith(prefix))

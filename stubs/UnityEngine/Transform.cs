@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
-
 	public class Transform : Component, IEnumerable
 	{
 		internal Transform parentField;
@@ -14,23 +12,22 @@ namespace UnityEngine
 		public Quaternion localRotation = Quaternion.identity;
 		public Vector3 localScale = Vector3.one;
 
-		public Transform parent { get => parentField; set => SetParent(value); }
-		public void SetParent(Transform p, bool worldPositionStays = true)
+		public Transform parent
 		{
-			if (p == parentField) return;
-			Vector3 pos = position, scale = lossyScale;
-			Quaternion rot = rotation;
-			parentField?.children.Remove(this);
-			parentField = p;
-			p?.children.Add(this);
-			if (worldPositionStays)
+			get => parentField;
+			set
 			{
+				if (value == parentField) return;
+				Vector3 pos = position, scale = lossyScale, ps = value == null ? Vector3.one : value.lossyScale;
+				Quaternion rot = rotation;
+				parentField?.children.Remove(this);
+				parentField = value;
+				value?.children.Add(this);
 				position = pos;
 				rotation = rot;
-				var ps = p == null ? Vector3.one : p.lossyScale;
 				localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+				Host.SyncTree(gameObject);
 			}
-			Host.SyncTree(gameObject);
 		}
 		static float Div(float a, float b) => b == 0f ? 0f : a / b;
 
@@ -49,8 +46,6 @@ namespace UnityEngine
 			return t;
 		}
 		public Transform FindChild(string name) => Find(name);
-		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentField) if (t == p) return true; return false; }
-		public void DetachChildren() { foreach (var c in children.ToArray()) c.parent = null; }
 
 		public Vector3 position
 		{
@@ -65,9 +60,7 @@ namespace UnityEngine
 		public Vector3 lossyScale => parentField == null ? localScale : Vector3.Scale(parentField.lossyScale, localScale);
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-		public Vector3 right => rotation * Vector3.right;
-		public Vector3 up => rotation * Vector3.up;
+		public Vector3 forward => rotation * Vector3.forward;
 
 		Matrix4x4 LocalMatrix => Matrix4x4.TRS(localPosition, localRotation, localScale);
 		public Matrix4x4 localToWorldMatrix => parentField == null ? LocalMatrix : parentField.localToWorldMatrix * LocalMatrix;
@@ -76,22 +69,13 @@ namespace UnityEngine
 		public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint3x4(p);
 		public Vector3 InverseTransformPoint(Vector3 p) => worldToLocalMatrix.MultiplyPoint3x4(p);
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
 		public void LookAt(Transform target) => LookAt(target.position);
-		public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+		public void LookAt(Vector3 worldPosition)
 		{
 			var d = worldPosition - position;
-			if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp);
+			if (d != Vector3.zero) rotation = Quaternion.LookRotation(d);
 		}
-		public void Rotate(Vector3 eulerAngles, Space relativeTo = Space.Self)
-		{
-			var q = Quaternion.Euler(eulerAngles);
-			if (relativeTo == Space.Self) localRotation = localRotation * q;
-			else rotation = q * rotation;
-		}
-		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
-		public void Translate(Vector3 translation, Space relativeTo = Space.Self) => position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
+		public void Rotate(float x, float y, float z) => localRotation = localRotation * Quaternion.Euler(x, y, z);
 	}
 }

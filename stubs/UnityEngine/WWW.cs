@@ -8,7 +8,7 @@ namespace UnityEngine
 		readonly string path;
 		public bool isDone => true;
 		public string error { get; }
-		public byte[] bytes { get; } = new byte[0];
+		readonly byte[] bytes = new byte[0];
 
 		public WWW(string url)
 		{
