@@ -93,6 +93,7 @@ public class EnemyWaveManager : MonoBehaviour
 	/// </summary>
 	private void OnDestroy()
 	{
+		GamingManager.RestartDelegate -= Restart;
 		if (DoEnemyWave != null) {
 			foreach (System.Action<int> temp in DoEnemyWave.GetInvocationList()) {
 				DoEnemyWave -= temp;

@@ -74,6 +74,10 @@ public class GamingUIState : UIState
         UIEventListener.Get(ScopeMagnificationButton).onClick += OnScopeMagnificationButtonClick;
         UIEventListener.Get(C4Button).onClick += OnC4ButtonClick;
         UIEventListener.Get(GatlingGunButton).onClick += OnGatlingGunButtonClick;
+        UIEventListener.Get(TimeFreezingButton).onClick += OnTimeFreezingButtonClick;
+        UIEventListener.Get(SuperClipButton).onClick += OnSuperClipButtonClick;
+        UIEventListener.Get(SkipWavesButton).onClick += OnSkipWavesButtonClick;
+        UIEventListener.Get(DoubleCoinsButton).onClick += OnDoubleCoinsButtonClick;
 
         dragButton.OnDragDelegate += OnCameraButtonDrag;
         changeGunUISprite = ChangeToNextWeaponButton.GetComponent<UISprite>();
@@ -81,6 +85,12 @@ public class GamingUIState : UIState
         c4Label = C4Button.GetComponentInChildren<UILabel>();
         gatlingGunLabel = GatlingGunButton.GetComponentInChildren<UILabel>();
         gatlingGunUITweener = GatlingGunButton.GetComponentInChildren<UITweener>();
+        timeFreezingLabel = TimeFreezingButton.GetComponentInChildren<UILabel>();
+        timeFreezingUITweener = TimeFreezingButton.GetComponentInChildren<UITweener>();
+        superClipLabel = SuperClipButton.GetComponentInChildren<UILabel>();
+        superClipUITweener = SuperClipButton.GetComponentInChildren<UITweener>();
+        skipWavesLabel = SkipWavesButton.GetComponentInChildren<UILabel>();
+        doubleCoinsLabel = DoubleCoinsButton.GetComponentInChildren<UILabel>();
     }
 
     protected override void Start()

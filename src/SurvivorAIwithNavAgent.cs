@@ -256,8 +256,8 @@ public class SurvivorAiWithNavAgent : SurvivorDamageHandler, IBase, ISurvivorAI
 
                 Damage(damage);
 
-                // A player kill is recorded by decrementing this counter.
-                if (!isAlive) GamingManager.PlayerKillSurvivorsCount--;
+                // A player kill is counted in this counter.
+                if (!isAlive) GamingManager.PlayerKillSurvivorsCount++;
             }
         }
     }

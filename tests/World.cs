@@ -22,6 +22,11 @@ public static partial class World
 		if(Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
 		Directory.CreateDirectory(DataPath);
 		Localization.dictionary.Clear();
+		GameController.GamingItems = null;
+		GameController.GameStarted = false;
+		GameController.CurrentPlayingMap = default(GameMap);
+		GameController.GunsUsing = new GunModelGaming[3];
+		GameController.TulletUsing = null;
 		Time.timeScale = 1f;
 	}
 

@@ -23,7 +23,7 @@ public class MapScene
 // EnemyRushTarget (0,-20) holds the base trigger (enemies, layer 25); SurvivorTarget (20,0) holds the safe trigger (survivors, layer 22);
 // patrol points (10,10) and (-10,10); a survivor placed at (20,40); the player at (0,1.2,-5) looking along +z (level with the bodies, y 1.2; heads at 1.7).
 // Waves (Duration 10 s each): wave 0 one "Zombie", wave 1 two, wave 2 one; each entry's Duration 1 s. Enemy "Zombie": MaxHealth 10, MoveSpeed 4,
-// AttackRange 1, AttackFrequency 1, AttackDamage 10, coin 5, exp 3, score 7, child colliders "Body" (centre y 1.2, r 0.5) and "Head" (y 1.7, r 0.3) on layer 0 for bullets.
+// AttackRange 1, AttackFrequency 1, AttackDamage 10, death delay 1 s, coin 5, exp 3, score 7, child colliders "Body" (centre y 1.2, r 0.5) and "Head" (y 1.7, r 0.3) on layer 0 for bullets.
 // Weapons: one per GameController.GunsUsing entry (named by gun ID) plus "4GatlingGun", each firing the "Bullet" prefab (MobileHitscanBullet).
 public static partial class World
 {
@@ -44,7 +44,7 @@ public static partial class World
 		PoolManager.Pools.Create("Humanoid").dontReparent = true;
 		PoolManager.Pools.Create("ParticlesPool");
 		if(Resources.Load("Effects/prefab-help") == null) Host.RegisterResource("Effects/prefab-help", Host.NewPrefab("Help"));
-		m.EnemyPrefab = Resources.Load<EnemyAIWithNavAgent>("Human/Zombie") ?? MapEnemy("Zombie");
+		m.EnemyPrefab = Resources.Load<EnemyAIWithNavAgent>("Human/Zombie") ?? MapEnemy<EnemyAIWithNavAgent>("Zombie");
 
 		var gm = Obj("GamingManager", null, false);
 		m.Gaming = gm.AddComponent<GamingManager>();
@@ -85,12 +85,7 @@ public static partial class World
 		sp.SetActive(true);
 
 		var s = At("Survivor", null, new Vector3(20, 0, 40), false);
-		s.layer = 22;
-		Body(s);
-		m.Survivor = s.AddComponent<SurvivorAiWithNavAgent>();
-		m.Survivor.MaxHealth = 10;
-		m.Survivor.Respawns = false;
-		m.Survivor.RespawnCheckRadius = 0.5f;
+		m.Survivor = Survivor<SurvivorAiWithNavAgent>(s);
 		s.SetActive(true);
 		return m;
 	}
@@ -119,8 +114,8 @@ public static partial class World
 		return g;
 	}
 
-	// An enemy prefab registered under "Human/<name>".
-	public static EnemyAIWithNavAgent MapEnemy(string name)
+	// An enemy prefab (T: EnemyAIWithNavAgent or a subclass) registered under "Human/<name>".
+	public static T MapEnemy<T>(string name) where T : EnemyAIWithNavAgent
 	{
 		var e = Host.NewPrefab(name);
 		e.layer = 25;
@@ -128,14 +123,35 @@ public static partial class World
 		var head = Obj("Head", e).AddComponent<SphereCollider>();
 		head.radius = 0.3f;
 		head.center = new Vector3(0, 1.7f, 0);
-		var ai = e.AddComponent<EnemyAIWithNavAgent>();
+		var ai = e.AddComponent<T>();
 		ai.MaxHealth = 10;
+		ai.MinDeathDelay = ai.MaxDeathDelay = 1;
 		ai.Respawns = false;
 		ai.AttackDamage = 10;
 		ai.coin = 5; ai.exp = 3; ai.score = 7;
 		ai.WalkingAudios = new[] { new AudioClip() };
 		Host.RegisterResource("Human/" + name, e);
 		return ai;
+	}
+
+	// A survivor prefab (T: SurvivorAiWithNavAgent or FacebookSurvivorAIwithNavAgent) registered under "Human/<name>".
+	public static T MapSurvivor<T>(string name) where T : SurvivorAiWithNavAgent
+	{
+		var s = Survivor<T>(Host.NewPrefab(name));
+		Host.RegisterResource("Human/" + name, s.gameObject);
+		return s;
+	}
+
+	// Layer 22, MaxHealth 10, no respawn; its colliders sit above its feet, clear of its own respawn check.
+	static T Survivor<T>(GameObject go) where T : SurvivorAiWithNavAgent
+	{
+		go.layer = 22;
+		Body(go);
+		var s = go.AddComponent<T>();
+		s.MaxHealth = 10;
+		s.Respawns = false;
+		s.RespawnCheckRadius = 0.5f;
+		return s;
 	}
 
 	// Animator, NavMeshAgent, AudioSource, kinematic Rigidbody, a trigger-side collider on the root and a "Body" collider (layer 0) for bullets.

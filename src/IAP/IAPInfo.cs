@@ -22,7 +22,9 @@ namespace IAP
 
         public string RealStoreSku { get; set; }
         public bool IsPurchased { get; set; }
-        public bool IsOwned { get; set; }
+        private bool owned;
+        // A consumable is owned only until it is consumed; a non-consumable stays owned.
+        public bool IsOwned { get { return owned && NonConsumable; } set { owned = value; } }
         public IapDetails Details { get; set; }
 
         public class IapDetails

@@ -35,9 +35,9 @@ namespace UnityEngine
 			Input.released = keys;
 			keys = new HashSet<KeyCode>();
 			foreach (var l in loads.ToArray()) Load(l);
-			Physics.Step();
 			var all = objects.SelectMany(g => g.components).ToArray();
 			foreach (var c in all) if (Live(c) && !c.started) { c.started = true; Message(c, "Start"); }
+			Physics.Step();
 			foreach (var c in all) if (Live(c) && c.started) Message(c, "Update");
 			Resume(false);
 			foreach (var c in all) if (Live(c) && c.started) Message(c, "LateUpdate");
