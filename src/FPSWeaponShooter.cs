@@ -152,7 +152,6 @@ public class FPSWeaponShooter : vp_Shooter
 	protected virtual int OnValue_CurrentWeaponAmmoCount
 	{
 		get { return ammo; }
-		set { ammo = value; }
 	}
 
 	protected virtual int OnValue_ScopeMagnification

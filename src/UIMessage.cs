@@ -13,7 +13,7 @@ public class UIMessage : MonoBehaviour
 
 	class Message
 	{
-		public string key, text;
+		public string text;
 		public bool alert;
 		public Action<ConformEnum> answer;
 		public Action dropped;
@@ -39,22 +39,6 @@ public class UIMessage : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// The messages object while a dialog waits for an answer, else null.
-	/// </summary>
-	public static UIMessage Current
-	{
-		get { return instance != null && instance.current != null ? instance : null; }
-	}
-
-	/// <summary>
-	/// The text or key the current dialog was asked with.
-	/// </summary>
-	public string Key
-	{
-		get { return current != null ? current.key : null; }
-	}
-
 	public static void ShowAlert(string msg, Action callBack = null, bool localized = false)
 	{
 		Show(msg, localized, true, a => { if (callBack != null) callBack(); });
@@ -78,7 +62,7 @@ public class UIMessage : MonoBehaviour
 	public static void ShowDropDownMessage(string msg, Action callBack = null, bool localized = false)
 	{
 		UIMessage ui = Instance;
-		ui.drops.Enqueue(new Message { key = msg, text = localized ? msg : Localization.Get(msg), dropped = callBack });
+		ui.drops.Enqueue(new Message { text = localized ? msg : Localization.Get(msg), dropped = callBack });
 		if (ui.dropping == null) ui.NextDropDown();
 	}
 
@@ -94,7 +78,7 @@ public class UIMessage : MonoBehaviour
 
 	static void Show(string msg, bool localized, bool alert, Action<ConformEnum> answer)
 	{
-		Message m = new Message { key = msg, text = localized ? msg : Localization.Get(msg), alert = alert, answer = answer };
+		Message m = new Message { text = localized ? msg : Localization.Get(msg), alert = alert, answer = answer };
 		UIMessage ui = Instance;
 		if (ui.current == null) ui.Open(m);
 		else ui.dialogs.Enqueue(m);

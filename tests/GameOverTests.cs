@@ -285,7 +285,7 @@ public class GameOverTests
 			Reviews.Run();
 			if(World.Message == null) continue;
 			asked.Add(i);
-			World.Tap(asked.Count == 1 ? UIMessage.Current.CloseButton : UIMessage.Current.NoButton);
+			World.Tap(asked.Count == 1 ? UIMessage.Instance.CloseButton : UIMessage.Instance.NoButton);
 		}
 		Assert.Equal(new[] { 3, 5 }, asked);
 		xDataPrefs.Set("Reviews", "time", DateTime.Now.AddDays(-1).ToString());
@@ -301,7 +301,7 @@ public class GameOverTests
 		World.Reset();
 		World.Add<ReviewsView>(null, r => { r.BundleIdentifier = "com.game"; r.OneOff = true; });
 		Reviews.Run();
-		World.Tap(UIMessage.Current.CloseButton);
+		World.Tap(UIMessage.Instance.CloseButton);
 		for(int i = 0; i < 5; i++) Reviews.Run();
 		Assert.Null(World.Message);
 	}

@@ -95,6 +95,7 @@ public static partial class World
 
 	public static T Current<T>() where T : class => UIController.Instance.StateMachine.currentState as T;
 
-	public static string Message => UIMessage.Current == null ? null : UIMessage.Current.Key;
-	public static void Answer(bool yes) => Tap(yes ? UIMessage.Current.YesButton : UIMessage.Current.NoButton);
+	// The text of the dialog waiting for an answer (its key, with no localization entry), else null.
+	public static string Message => UIMessage.Instance.Dialog.activeSelf ? UIMessage.Instance.Label.text : null;
+	public static void Answer(bool yes) => Tap(yes ? UIMessage.Instance.YesButton : UIMessage.Instance.NoButton);
 }

@@ -1,5 +1,5 @@
 namespace IAP
 {
     // The game's products; Invalid marks an unset entry. Sku strings are these names.
-    public enum IAPSKU { Invalid, DiamondPack1, DiamondPack2, DiamondPack3, DiamondPack4, DiamondPack5, RemoveAds, DoubleCoins, P90, NewPack, EpicPack }
+    public enum IAPSKU { Invalid, DiamondPack1, DiamondPack2, DiamondPack3, RemoveAds, DoubleCoins, P90, NewPack, EpicPack }
 }

@@ -8,7 +8,6 @@ namespace Lanbenex
 	public abstract class MonoState<T> : MonoBehaviour
 	{
 		protected MonoStateMachine<T> _machine;
-		protected T _context;
 		public MonoState<T> previousState;
 
 		public bool isActived { get; private set; }
@@ -16,7 +15,6 @@ namespace Lanbenex
 		internal void setMachineAndContext( MonoStateMachine<T> machine, T context )
 		{
 			_machine = machine;
-			_context = context;
 		}
 
 		public virtual void begin() { isActived = true; }

@@ -4,7 +4,7 @@ using UnityEngine;
 [System.Serializable]
 public class InvBaseItem
 {
-	public enum Slot { None, Weapon, Shield, Body, Shoulders, Bracers, Boots, Trinket, _LastDoNotUse }
+	public enum Slot { None, Weapon, _LastDoNotUse }
 
 	public int id16;
 	public string name;

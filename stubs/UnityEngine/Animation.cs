@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+	public enum WrapMode { Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
 
 	public class AnimationClip : Object
 	{
@@ -38,8 +38,6 @@ namespace UnityEngine
 			states.RemoveAll(s => s.name == newName);
 			states.Add(new AnimationState { name = newName, clip = clip, wrapMode = clip.wrapMode != WrapMode.Default ? clip.wrapMode : wrapMode });
 		}
-		public bool isPlaying => states.Exists(s => s.enabled);
-		public bool IsPlaying(string name) => this[name]?.enabled == true;
 		public bool Play() => clip_ != null && Play(clip_.name);
 		public bool Play(string animation)
 		{
@@ -50,8 +48,6 @@ namespace UnityEngine
 			if (st.time >= st.length && st.speed > 0f) st.time = 0f;
 			return true;
 		}
-		public void Stop() { foreach (var s in states) { s.enabled = false; s.time = 0f; } }
-		public void Stop(string name) { var s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; } }
 
 		void Update()
 		{

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Animator and AnimatorStateInfo (UnityEngine): records parameters and the state set by Play/CrossFade.
+// Stand-in for Unity's Animator and AnimatorStateInfo (UnityEngine): records parameters and the state set by Play.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		public int nameHash;
 		public float normalizedTime;
-		public bool IsName(string name) => Animator.StringToHash(name) == nameHash;
 	}
 
 	public class Animator : Behaviour
@@ -26,12 +25,8 @@ namespace UnityEngine
 		public void SetBool(string name, bool value) => parameters[StringToHash(name)] = value;
 		public bool GetBool(string name) => Get<bool>(name);
 		public void SetFloat(string name, float value) => parameters[StringToHash(name)] = value;
-		public float GetFloat(string name) => Get<float>(name);
-		public void SetInteger(string name, int value) => parameters[StringToHash(name)] = value;
-		public int GetInteger(string name) => Get<int>(name);
 		public void SetTrigger(string name) => parameters[StringToHash(name)] = true;
 		public void Play(string stateName, int layer = -1, float normalizedTime = 0f) => states[layer < 0 ? 0 : layer] = new AnimatorStateInfo { nameHash = StringToHash(stateName), normalizedTime = normalizedTime };
-		public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = 0f) => Play(stateName, layer, normalizedTime);
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => states.TryGetValue(layerIndex, out var s) ? s : default;
 	}
 }

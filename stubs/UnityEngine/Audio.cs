@@ -6,13 +6,12 @@ namespace UnityEngine
 		public float length { get; private set; }
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
 			new AudioClip { name = name, length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream) => Create(name, lengthSamples, channels, frequency, stream);
 	}
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f, pitch = 1f;
+		public float pitch = 1f;
 		public bool mute, loop, playOnAwake = true;
 		bool playing, paused;
 		float endAt, left, oneShotEnd = float.NegativeInfinity;
@@ -21,7 +20,6 @@ namespace UnityEngine
 		public bool isPlaying => clip != null && playing && !paused && Now < endAt || Now < oneShotEnd;
 		public void Play() { if (paused) { endAt = Now + left; paused = false; } else endAt = Now + Span(clip); playing = clip != null; }
 		public void Pause() { if (playing && !paused) { left = endAt - Now; paused = true; } }
-		public void Stop() { playing = paused = false; oneShotEnd = float.NegativeInfinity; }
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { if (clip != null) oneShotEnd = Mathf.Max(oneShotEnd, Now + (clip.length > 0f ? clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f) : 0f)); }
 		void OnEnable() { if (playOnAwake && clip != null) Play(); }
 	}

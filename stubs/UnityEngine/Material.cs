@@ -18,12 +18,11 @@ namespace UnityEngine
 		public Shader shader;
 		Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-		Dictionary<string, float> floats = new Dictionary<string, float>();
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source) { name = source.name; CopyPropertiesFromMaterial(source); }
 		public void CopyPropertiesFromMaterial(Material m)
 		{
-			colors = new Dictionary<string, Color>(m.colors); textures = new Dictionary<string, Texture>(m.textures); floats = new Dictionary<string, float>(m.floats);
+			colors = new Dictionary<string, Color>(m.colors); textures = new Dictionary<string, Texture>(m.textures);
 		}
 		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
@@ -31,7 +30,5 @@ namespace UnityEngine
 		public Color GetColor(string p) => colors.TryGetValue(p, out var c) ? c : p == "_Color" ? Color.white : Color.clear;
 		public void SetTexture(string p, Texture t) => textures[p] = t;
 		public Texture GetTexture(string p) => textures.TryGetValue(p, out var t) ? t : null;
-		public void SetFloat(string p, float f) => floats[p] = f;
-		public float GetFloat(string p) => floats.TryGetValue(p, out var f) ? f : 0f;
 	}
 }

@@ -6,7 +6,6 @@ namespace UnityEngine
 	public struct BoneWeight
 	{
 		public int boneIndex0, boneIndex1, boneIndex2, boneIndex3;
-		public float weight0, weight1, weight2, weight3;
 	}
 
 	public struct CombineInstance
@@ -27,7 +26,6 @@ namespace UnityEngine
 		public Vector3[] vertices { get => (Vector3[])verts.Clone(); set => verts = value != null ? (Vector3[])value.Clone() : new Vector3[0]; }
 		public int vertexCount => verts.Length;
 		public int subMeshCount { get => subs.Count; set { while (subs.Count < value) subs.Add(new int[0]); if (value > 0 && subs.Count > value) subs.RemoveRange(value, subs.Count - value); } }
-		public int[] triangles { get { var all = new List<int>(); foreach (var s in subs) all.AddRange(s); return all.ToArray(); } set { subs = new List<int[]> { value != null ? (int[])value.Clone() : new int[0] }; } }
 		public void RecalculateBounds()
 		{
 			if (verts.Length == 0) { bounds = default; return; }

@@ -1,7 +1,7 @@
 // Stand-in for Unity's NavMeshAgent (UnityEngine): walks its object straight toward the destination each frame (no nav mesh).
 namespace UnityEngine
 {
-	public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
+	public enum NavMeshPathStatus { PathComplete = 0, PathInvalid = 2 }
 
 	public class NavMeshAgent : Behaviour
 	{

@@ -1,7 +1,7 @@
 // Stand-in for Unity's Rigidbody (UnityEngine): holds body settings; forces change velocity, and a non-kinematic body drifts by its velocity (no gravity, no collisions).
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1 }
 
 	public class Rigidbody : Component
 	{

@@ -4,13 +4,7 @@ using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
 {
-	public interface IUserProfile
-	{
-		string userName { get; }
-		string id { get; }
-	}
-
-	public interface ILocalUser : IUserProfile
+	public interface ILocalUser
 	{
 		void Authenticate(Action<bool> callback);
 		bool authenticated { get; }
@@ -18,16 +12,10 @@ namespace UnityEngine.SocialPlatforms
 
 	public interface IAchievement
 	{
-		void ReportProgress(Action<bool> callback);
-		string id { get; set; }
-		double percentCompleted { get; set; }
-		bool completed { get; }
 	}
 
 	class LocalUser : ILocalUser
 	{
-		public string userName => "";
-		public string id => "";
 		public bool authenticated => false;
 		public void Authenticate(Action<bool> callback) { Debug.Log("Social.Authenticate: no game service, not signed in"); callback?.Invoke(false); }
 	}
@@ -41,6 +29,5 @@ namespace UnityEngine
 		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { Debug.Log($"Social.ReportProgress {achievementID} {progress}: not signed in"); callback?.Invoke(false); }
 		public static void ReportScore(long score, string board, Action<bool> callback) { Debug.Log($"Social.ReportScore {board} {score}: not signed in"); callback?.Invoke(false); }
 		public static void ShowAchievementsUI() => Debug.Log("Social.ShowAchievementsUI: not signed in");
-		public static void ShowLeaderboardUI() => Debug.Log("Social.ShowLeaderboardUI: not signed in");
 	}
 }

@@ -8,7 +8,6 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string deviceUniqueIdentifier { get; } = Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName))).ToLowerInvariant();
-		public static string deviceModel => "Stand-in host";
 		public static string graphicsDeviceName => "Stand-in renderer";
 	}
 }
