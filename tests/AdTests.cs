@@ -156,8 +156,12 @@ public class AdTests
 		TBAPlugin.OnRedeemURLCodeFound("c");
 		TBAPlugin.OnRedeemURLSuccess("c", offer);
 		TBAPlugin.OnRedeemURLFailed("c", FailReason.INVALID_CODE, new CodeErrorInfo());
-		Assert.Equal(">>> Starting <<<\nOnAutoRestore: 0\nOnRedeemAutomaticOffer: R|0|0|0\nOnRedeemURLCodeFound: c\nOnRedeemURLSuccess: c|R|0|0|0\nOnRedeemURLFailed: c|INVALID_CODE|INVALID\n",
-			typeof(TBATest).GetField("log", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(test));
+		var log = typeof(TBATest).GetField("log", BindingFlags.NonPublic | BindingFlags.Instance);
+		Assert.Equal(">>> Starting <<<\nOnAutoRestore: 0\nOnRedeemAutomaticOffer: R|0|0|0\nOnRedeemURLCodeFound: c\nOnRedeemURLSuccess: c|R|0|0|0\nOnRedeemURLFailed: c|INVALID_CODE|INVALID\n", log.GetValue(test));
+		Host.PressGUIButton("RedeemCode");
+		Host.PressGUIButton("Restore");
+		World.Frames(3);
+		Assert.EndsWith("OnRedeemURLFailed: c|INVALID_CODE|INVALID\nOnRedeemCodeFailed: offersinglecode|INVALID_CODE|INVALID\nOnRestoreSuccess: 0\n", (string)log.GetValue(test));
 	}
 
 	[Fact]

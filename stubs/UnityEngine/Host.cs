@@ -41,6 +41,8 @@ namespace UnityEngine
 			foreach (var c in all) if (Live(c) && c.started) Message(c, "Update");
 			Resume(false);
 			foreach (var c in all) if (Live(c) && c.started) Message(c, "LateUpdate");
+			foreach (var c in all) if (Live(c) && c.started) Message(c, "OnGUI");
+			GUILayout.pressed.Clear();
 			Resume(true);
 			foreach (var d in destroyQueue.ToArray())
 				if (d.time <= Time.time + 1e-5f) { destroyQueue.Remove(d); DestroyNow(d.obj); }
@@ -68,6 +70,7 @@ namespace UnityEngine
 		}
 
 		public static void PressKey(KeyCode key) => keys.Add(key);
+		public static void PressGUIButton(string text) => GUILayout.pressed.Add(text);
 		public static void SetTouchCount(int n) => Input.touchCount = n;
 		public static void SendApplicationPause(bool paused) => Broadcast("OnApplicationPause", paused);
 		public static void SendApplicationQuit() => Broadcast("OnApplicationQuit", null);
@@ -81,7 +84,7 @@ namespace UnityEngine
 		{
 			foreach (var g in objects.ToArray()) if (g.transform.parent == null) DestroyNow(g);
 			objects.Clear(); coroutines.Clear(); destroyQueue.Clear(); resources.Clear(); scenes.Clear(); loads.Clear();
-			keys.Clear(); Input.released.Clear(); Input.touchCount = 0;
+			keys.Clear(); Input.released.Clear(); GUILayout.pressed.Clear(); Input.touchCount = 0;
 			Time.time = Time.deltaTime = Time.realtimeSinceStartup = 0f; Time.frameCount = 0; Time.timeScale = 1f;
 			Application.loadedLevelName = "";
 			PersistentDataPath = DefaultPersistent; StreamingAssetsPath = DefaultStreaming;
