@@ -187,6 +187,7 @@ public class GamingManager : MonoBehaviour
 	public static void Restart()
 	{
 		ResetCounters();
+		MissionManager.ResetInOneGameMission(GameController.CurrentPlayingMap);
 		EndGameOver();
 		if (RestartDelegate != null) RestartDelegate();
 	}

@@ -265,8 +265,11 @@ public class RoundTests
 		Assert.Equal(3, GamingManager.KilledZombiesCount);
 
 		m.Base.Damage(30);
+		MissionManager.SimpleReportEnemyKills(GameController.CurrentPlayingMap, 3, false);
 		GamingManager.Restart();
 		Assert.Equal(new[] { 0, 0, 0, 100 }, new[] { GamingManager.KilledZombiesCount, GamingManager.Score, GamingManager.Waves, GamingManager.BaseBuildingHealth });
+		Assert.Equal(new[] { 0, 3 }, new[] { Mission(MissionType.KillAnyZombiesCountInOneGame), Mission(MissionType.KillAnyZombiesCountInAllGame) });
+		Assert.Equal(0, AchievementManager.Instance.Achievements.Find(a => a.Type == AchievementType.KillAnyZombiesCountInOneGame).Current);
 		Assert.False(GamingManager.PlayerKillsGameOver);
 		World.Run(3.1f);
 		Assert.Equal(0, ids.Last());
