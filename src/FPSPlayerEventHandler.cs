@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -27,7 +28,7 @@ public class FPSPlayerEventHandler : vp_FPPlayerEventHandler
 	private List<FPSWeaponShooter> weapons = new List<FPSWeaponShooter>();
 	private FPSWeaponShooter currentWeapon;
 
-	protected virtual void Start()
+	protected virtual IEnumerator Start()
 	{
 		Register(this);
 		FPSCamera fpsCamera = GetComponentInChildren<FPSCamera>(true);
@@ -49,6 +50,8 @@ public class FPSPlayerEventHandler : vp_FPPlayerEventHandler
 				}
 			}
 		}
+		// The first switch waits for the end of the frame, so the HUD that a level load begins in this frame hears it.
+		yield return new WaitForEndOfFrame();
 		if (weapons.Count > 0)
 		{
 			SetWeapon.TryStart(1);

@@ -30,12 +30,14 @@ public class RoundTests
 		World.RegisterMap(GameMap.Map2);
 		GameController.CurrentPlayingMap = GameMap.Map2;
 		GameController.ShowToturial = false;
-		var shop = World.Shop(true, s => World.MapHUD(s.transform.parent.gameObject));
+		var shop = World.Shop(true, s => { World.MapHUD(s.transform.parent.gameObject); s.guns[0].Scope1 = "X4"; });
 		shop.StartTheGame();
 		World.Frames(5);
 		Assert.Equal("Map2", Application.loadedLevelName);
 		Assert.NotNull(World.Current<GamingUIState>());
 		Assert.Equal("M40", World.Map.Weapons[0].name);
+		var hud = World.Current<GamingUIState>();
+		Assert.Equal(("gun1", "X4", true, false), (hud.ChangeToNextWeaponButton.GetComponent<UISprite>().spriteName, hud.ScopeMagnificationLabel.text, hud.SniperScope.activeSelf, hud.Crosshair.activeSelf));
 		World.Run(12f);
 		Assert.Equal(1, GamingManager.Waves);
 		Assert.Equal("Zombie", Object.FindObjectsOfType<EnemyAIWithNavAgent>().Single().name);
