@@ -46,6 +46,7 @@ public class ChooseGunUIState : UIState
 
     //Equiped Guns
     private List<GunModel> equipedGuns = new List<GunModel>();
+    private List<GameObject> adrenoGunModels = new List<GameObject>();
     public UISprite[] EquipedGunsUISprite;
 
     //Gun Info
@@ -104,9 +105,11 @@ public class ChooseGunUIState : UIState
                 Debug.Log("Adreno version: " + versionNumber);
                 if (versionNumber < 300)
                 {
-                    // Each equipped gun's model is instantiated once and left inactive; the loaded
-                    // asset is not null-checked, so a missing resource would make Instantiate
-                    // fail.
+                    // Each equipped gun's model is instantiated and left inactive, replacing those of
+                    // the previous entry; the loaded asset is not null-checked, so a missing
+                    // resource would make Instantiate fail.
+                    adrenoGunModels.ForEach(go => Destroy(go));
+                    adrenoGunModels.Clear();
                     equipedGuns.ForEach(gun =>
                     {
                         GameObject gunModel = Resources.Load("Guns/" + gun.ID) as GameObject;
@@ -115,6 +118,7 @@ public class ChooseGunUIState : UIState
                         {
                             Debug.Log(fgo.name);
                             fgo.SetActive(false);
+                            adrenoGunModels.Add(fgo);
                         }
                     });
                 }
@@ -460,8 +464,8 @@ public class ChooseGunUIState : UIState
             if (CurrentShowingGun != null && CurrentShowingGun == itemsCache[i].Item)
                 equipedIndex = i;
         }
-        // Four entries fit in view, so the scroll range covers count minus 4; with 4 or fewer it
-        // is zero or less and Clamp01 turns the result into 0 or 1.
+        // Four entries fit in view, so the scroll range covers count minus 4; with 4 or fewer
+        // there is nothing to scroll and the amount is 0.
         activedCount -= 4;
         // Scrolls so the selected entry sits one place from the start rather than at the edge.
         if (equipedIndex > 0) equipedIndex--;
@@ -469,7 +473,7 @@ public class ChooseGunUIState : UIState
         scrollView.ResetPosition();
         // Example: selected at index 6 of 10 active gives 5 / 6, about 0.83 across the scroll
         // range.
-        scrollView.SetDragAmount(Mathf.Clamp01(((float)equipedIndex / (float)activedCount)), 0.5f, false);
+        scrollView.SetDragAmount(activedCount > 0 ? Mathf.Clamp01(((float)equipedIndex / (float)activedCount)) : 0f, 0.5f, false);
         if (CurrentShowingGun == null)
         {
             itemsCache[0].SetSelected();
@@ -922,8 +926,8 @@ public class ChooseGunUIState : UIState
 
             _machine.changeState<EmptyUIState>(true);
 
-            // Tutorial is dereferenced without the null check used in begin.
-            toturial.Reset = true;
+            if (toturial != null)
+                toturial.Reset = true;
 
             GameController.StartTheGame();
         }
@@ -931,6 +935,8 @@ public class ChooseGunUIState : UIState
 
     void OnDestroy()
     {
+        SaleAddition.RefreshGuns -= SaleAddition_RefreshGuns;
+        SaleAddition.RefreshItems -= SaleAddition_RefreshItems;
         itemPrefab = null;
         itemsCache.Clear();
     }

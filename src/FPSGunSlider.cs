@@ -51,6 +51,10 @@ public class FPSGunSlider : MonoBehaviour
 
 	public void SetSliderValue(float sliderValuePencentage)
 	{
+		if(m_GameObject==null)
+		{
+			Init();
+		}
 		slider.value = Mathf.Clamp01(sliderValuePencentage);
 	}
 

@@ -448,9 +448,9 @@ public class GunsUIController : MonoBehaviour {
 			ReloadDurationSlider.SetActive(true);
 		}
 		
-		// For a purchased gun at max level the upgrade button is hidden. Below max level it shows
-		// the price, e.g. 12500 as "12,500".
-		if(CurrentShowingGun.IsPurchased && gun != null) {
+		// For a purchased gun or turret at max level the upgrade button is hidden. Below max level
+		// it shows the price, e.g. 12500 as "12,500".
+		if(CurrentShowingGun.IsPurchased) {
 			if(CurrentShowingGun.CurrentLevel < CurrentShowingGun.MaxLevel) {
 				upgradeLabel.text = string.Format("{0:N0}", CurrentShowingGun.CurrentUpgradePrice);
 			} else {
@@ -479,9 +479,9 @@ public class GunsUIController : MonoBehaviour {
 		
 		string labelText;
 		if(currentNextValue == 0) {
-			labelText = string.Format("{0:N0} Max",currentValue);
+			labelText = string.Format("{0:0.#} Max",currentValue);
 		} else {
-			labelText = string.Format("{0:N0} >> {1:N0}",currentValue, currentNextValue);
+			labelText = string.Format("{0:0.#} >> {1:0.#}",currentValue, currentNextValue);
 		}
 		slider.SetLabelText(labelText);
 	}

@@ -12,7 +12,8 @@ public class PlayerWidget : MonoBehaviour {
         EventDelegate.Add(PlayerNameInput.onChange, PlayrNameOnChange);
     }
     void OnEnable() {
-        
+        if (PlayerNameInput == null)
+            PlayerNameInput = GetComponent<UIInput>();
         string playerName = GameController.PlayerName;
         // Setting the value can raise onChange, which writes the same name back.
         PlayerNameInput.value = playerName;

@@ -114,7 +114,10 @@ public class UIController : MonoBehaviour
 
 	void Update()
 	{
-		_machine.update( Time.deltaTime );
+		if(_machine != null)
+		{
+			_machine.update( Time.deltaTime );
+		}
 
 		// Escape is also the Android back key. The player always confirms before quitting, and
 		// preferences are saved before Application.Quit so nothing is lost.

@@ -98,7 +98,8 @@ public class UIProgress : MonoBehaviour {
 	}
 	void Purge(){
 		iTween.Stop(gameObject);
-		values.Clear();
+		if(values != null)
+			values.Clear();
 		isLoop = false;
 	}
 }

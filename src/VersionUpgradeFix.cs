@@ -14,9 +14,8 @@ public class VersionUpgradeFix {
 			payBack += ItemsPayback ("Xhp06", 500);
 			xDataPrefs.Set ("Items", "isRemoveItemsUpgradeFixed", true);
 			if (payBack > 0) {
-				UIMessage.ShowAlert ("msg-removeitemsupgrade", delegate() {
-						GameController.PlusOrMinusPlayerCash (payBack);
-				}, false);
+				GameController.PlusOrMinusPlayerCash (payBack);
+				UIMessage.ShowAlert ("msg-removeitemsupgrade", null, false);
 			}
 		}
 	}

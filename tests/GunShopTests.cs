@@ -91,6 +91,10 @@ public class GunShopTests
 		Assert.Equal("Lv.0", turret.LevelLabel.text);
 		Assert.False(turret.PurchaseWithCoinsButton.activeSelf || turret.PurchaseWithDiamondsButton.activeSelf);
 		Assert.True(shop.DamageSlider.gameObject.activeSelf && !shop.AmmoSlider.gameObject.activeSelf && shop.UpgradeButton.activeSelf);
+		var idle = World.Obj("Slider", null, false);
+		idle.AddComponent<UISlider>().backgroundWidget = idle.AddComponent<UISprite>();
+		idle.AddComponent<FPSGunSlider>().SetSliderValue(0.5f);
+		Assert.Equal(0.5f, idle.GetComponent<UISlider>().value);
 		NoExceptions();
 	}
 
@@ -166,9 +170,10 @@ public class GunShopTests
 		World.Reset();
 		typeof(VersionUpgradeFix).GetField("isRemoveItemsUpgradeFixed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 		foreach(var (id, n) in new[] { ("Xhp01", 2), ("Xhp02", 5), ("Xhp04", 1), ("Xhp06", 3) }) xDataPrefs.Set("Items", id + "ItemsStock", n);
-		var shop = World.Shop();
 		uint cash = GameController.PlayerCash;
+		var shop = World.Shop();
 		Assert.Equal("msg-removeitemsupgrade", World.Message);
+		Assert.Equal(cash + 2 * 500 + 1800 + 3 * 500, GameController.PlayerCash);
 		World.Answer(true);
 		Assert.Equal(cash + 2 * 500 + 1800 + 3 * 500, GameController.PlayerCash);
 		Assert.Equal(new[] { 0, 5, 0, 0 }, new[] { "Xhp01", "Xhp02", "Xhp04", "Xhp06" }.Select(id => xDataPrefs.Get<int>("Items", id + "ItemsStock", -1)));
@@ -177,6 +182,20 @@ public class GunShopTests
 		UIController.Instance.StateMachine.changeState<MapUIState>();
 		UIController.Instance.StateMachine.changeState<ChooseGunUIState>();
 		Assert.Null(World.Message);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void AFourEntryTabScrollsAndAShopWithNoTutorialStartsTheGame()
+	{
+		World.Reset();
+		var shop = World.Shop(true, s => { s.toturial = null; s.items.RemoveRange(4, 3); });
+		World.ShopTab(shop, "Items");
+		Assert.Equal(4, Ids(shop).Length);
+		Assert.False(float.IsNaN(shop.gunsGrid.transform.parent.localPosition.x));
+		shop.StartTheGame();
+		Assert.IsType<EmptyUIState>(World.Current<UIState>());
+		Assert.Contains(("Loading", false), Host.LoadedScenes);
 		NoExceptions();
 	}
 
@@ -220,6 +239,12 @@ public class GunShopTests
 		Assert.Equal("msg-notenoughcoins", World.Message);
 		World.Answer(true);
 		Assert.True(shop.transform.root.Find("IAP").gameObject.activeSelf);
+		World.ShopTab(shop, "Tullets");
+		Assert.Equal("600", shop.UpgradeButton.GetComponentInChildren<UILabel>().text);
+		shop.tullets[0].CurrentLevel = 5;
+		World.ShopTab(shop, "Items");
+		World.ShopTab(shop, "Tullets");
+		Assert.False(shop.UpgradeButton.activeSelf);
 		Assert.DoesNotContain(Host.Logs, l => l.StartsWith("Exception") && (l.Contains("Gun") || l.Contains("UIItem")));
 	}
 }

@@ -73,6 +73,13 @@ public class NavigationTests
 		Assert.Equal("msg-quit", World.Message);
 		Assert.Equal(0, Interstitials);
 		Assert.True(AdManager.instance == null);
+
+		World.Reset();
+		World.UI();
+		Host.PressKey(KeyCode.Escape);
+		World.Frames(1);
+		Assert.Equal("msg-quit", World.Message);
+		Assert.DoesNotContain(Host.Logs, l => l.StartsWith("Exception"));
 	}
 
 	[Fact]

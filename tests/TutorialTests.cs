@@ -118,6 +118,11 @@ public class TutorialTests
 		xDataPrefs.LoadAll();
 		Assert.Equal(0.3f, GameController.AimSensitivity, 4);
 		Assert.Equal("Bo", GameController.PlayerName);
+		var named = World.Obj("Name", null, false);
+		named.AddComponent<UIInput>();
+		named.AddComponent<PlayerWidget>();
+		named.SetActive(true);
+		Assert.Equal("Bo", named.GetComponent<UIInput>().value);
 		GameController.AimSensitivity = -0.3f;
 		World.Frames(1);
 		Assert.Equal(0.2f, slider.value, 4);
