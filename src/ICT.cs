@@ -16,7 +16,7 @@ public class ICT
 
     /// <summary>
     /// While running, fix holds the total paused time; while paused, it holds the moment the pause
-    /// began. Each pause or resume flips it with time - fix.
+    /// began. Each pause from running, or resume, flips it with time - fix.
     /// </summary>
     float fix;
     bool isPause;
@@ -142,6 +142,7 @@ public class ICT
             start = -1;
             fix = 0;
             isPause = false;
+            isPause2 = false;
         }
     }
 
@@ -153,7 +154,9 @@ public class ICT
         {
             UnityEngine.Debug.Log("[ICT] Pause.");
             isPause = true;
-            fix = time - fix;
+            // Under Pause2 fix already holds the pause moment, so Pause takes that hold over.
+            if (!isPause2) fix = time - fix;
+            isPause2 = false;
         }
     }
 

@@ -55,12 +55,14 @@ internal sealed class TimeEventHelper : UnityEngine.MonoBehaviour
 		}
 		float Time_time = UnityEngine.Time.time;
 		float Time_realtimeSinceStartup = UnityEngine.Time.realtimeSinceStartup;
-		// The count is read once, so events added by a callback start being checked on the next
-		// frame.
-		int count = TimeEventManager.eventModels.Count;
+		// A copy is walked, so events added by a callback start being checked on the next frame,
+		// and events a callback stops are skipped.
+		TimeEventModel[] models = TimeEventManager.eventModels.ToArray();
+		int count = models.Length;
 		for (int i = 0; i < count; i++)
 		{
-			TimeEventModel model = TimeEventManager.eventModels[i];
+			TimeEventModel model = models[i];
+			if (!TimeEventManager.eventModels.Contains(model)) continue;
 			// Each event is compared with the clock it was scheduled on.
 			bool flag = (model.ignoreTimeScale && Time_realtimeSinceStartup >= model.endTime) ||
                         (!model.ignoreTimeScale && Time_time >= model.endTime);
@@ -69,8 +71,8 @@ internal sealed class TimeEventHelper : UnityEngine.MonoBehaviour
 				// The callback runs before the repeat bookkeeping, so inside it the fields still
 				// describe this firing.
 				model.onEventTriggered(model, model.param);
-				// An event fires repeatCount+2 times in all. With repeatCount 2 it fires 4 times.
-				if (model.repeat && (model.repeatFinishedCount <= model.repeatCount || model.repeatCount == -1))
+				// An event fires repeatCount+1 times in all. With repeatCount 2 it fires 3 times.
+				if (model.repeat && (model.repeatFinishedCount < model.repeatCount || model.repeatCount == -1))
 				{
 					model.repeatFinishedCount++;
 					// Advancing from the old due time, not from now, stops lateness from adding
@@ -79,8 +81,7 @@ internal sealed class TimeEventHelper : UnityEngine.MonoBehaviour
 				}
 				else
 				{
-					// Removal waits until LateUpdate so the list does not change while it is being
-					// indexed.
+					// Removal waits until LateUpdate, after every event of this frame is checked.
 					this.shouldRemove.Add(model);
 				}
 			}

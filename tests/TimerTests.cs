@@ -63,6 +63,18 @@ public class TimerTests
 		Assert.Equal(0, paused);
 		Host.Step(0.3f);
 		Assert.Equal((1, 2), (paused, tries));
+		var q = Started(InitCoroutine.Timer(9, () => { }));
+		var r = Started(InitCoroutine.Timer(9, () => { }));
+		Host.Run(1, 0.5f);
+		Host.SendApplicationPause(true);
+		q.Pause();
+		Host.Run(1, 0.5f);
+		r.Restart();
+		Host.SendApplicationPause(false);
+		q.Start();
+		Host.Run(1.5f, 0.5f);
+		Assert.Equal(2.5f, q.Elapsed, 3);
+		Assert.Equal(1.5f, r.Elapsed, 3);
 	}
 
 	[Fact]
@@ -73,7 +85,7 @@ public class TimerTests
 		int real = 0, game = 0, stopped = 0, renewed = 0;
 		Add(1f, true, 2, Cb(() => fired.Add(Time.time)));
 		Host.Run(6, 0.25f);
-		Assert.Equal(new[] { 1f, 2f, 3f, 4f }, fired);
+		Assert.Equal(new[] { 1f, 2f, 3f }, fired);
 		Add(1f, true, Cb(() => real++));
 		Add(1f, Cb(() => game++));
 		Time.timeScale = 0;
@@ -90,6 +102,13 @@ public class TimerTests
 		Host.Run(0.5f, 0.25f);
 		Assert.Equal(1, renewed);
 		Assert.False(((IList)TE.GetField("eventModels").GetValue(null)).Contains(s));
+		object self = null, other = null;
+		float t0 = Time.time, next = 0;
+		self = Add(1f, Cb(() => { Call("StopTimeEvent", self); Call("StopTimeEvent", other); }));
+		Add(1f, Cb(() => next = Time.time));
+		other = Add(1f, Cb(() => next = -1));
+		Host.Run(1.5f, 0.25f);
+		Assert.Equal(t0 + 1, next);
 	}
 
 	[Fact]
