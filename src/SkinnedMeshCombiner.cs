@@ -51,14 +51,17 @@ public class SkinnedMeshCombiner : MonoBehaviour {
 			foreach(var t in bones)
 				transforms.Add(t);
 		
+			// Each mesh keeps one atlas rect, in loop order, so a mesh with no texture gets a blank one.
 			if(meshFilters[k].material.mainTexture!=null)
 						textures.Add(meshFilters[k].renderer.material.mainTexture as Texture2D);
+			else
+						textures.Add(new Texture2D(1,1));
 		
 			var _combineInstance = new CombineInstance();
 		
 			_combineInstance.mesh = skin.sharedMesh; 
 			vertexCount[k] = _combineInstance.mesh.vertexCount;
-			_combineInstance.transform = skin.transform.localToWorldMatrix;
+			_combineInstance.transform = transform.worldToLocalMatrix * skin.transform.localToWorldMatrix;
 			combineInstances.Add(_combineInstance);//添加每个mesh要合并的数据到该CombineInstance
 			// Destroy takes effect at the end of the frame, so this mesh and its bones can still
 			// be read below.
@@ -67,12 +70,12 @@ public class SkinnedMeshCombiner : MonoBehaviour {
 		}
 		var bindPose = new List<Matrix4x4>();//初始化扩大后的模型的绑定姿势的数组空间
 		for(int i = 0; i < transforms.Count;i++)
-			bindPose.Add(transforms[i].worldToLocalMatrix * transform.worldToLocalMatrix);//一般直接用transform.worldToLocalMatrix就可以，这里只是为了更正规
+			bindPose.Add(transforms[i].worldToLocalMatrix * transform.localToWorldMatrix);//顶点在本物体的局部空间，所以乘以transform.localToWorldMatrix
 		
 		var world_skinnedMesh = gameObject.AddComponent<SkinnedMeshRenderer>();
 		world_skinnedMesh.sharedMesh = new Mesh();//初始化新的mesh
-		// Merging submeshes gives one submesh for the single atlas material, and each
-		// localToWorldMatrix is baked into the vertices.
+		// Merging submeshes gives one submesh for the single atlas material, and each mesh's
+		// matrix into this object's local space is baked into the vertices.
 		world_skinnedMesh.sharedMesh.CombineMeshes(combineInstances.ToArray(), true, true);//把combineInstance数组中的多个mesh加到该mesh中
 
 		Texture2D skinnedMeshAtlas = new Texture2D (128,128);

@@ -17,7 +17,9 @@ public class StartEvent : MonoBehaviour
 
         vp_Timer.In(1.0f, delegate
         {
-            StartEventCameraAnchor.gameObject.SetActive(true);
+            // A touch within the first second has already ended the intro and disabled this object.
+            if (gameObject.activeSelf)
+                StartEventCameraAnchor.gameObject.SetActive(true);
         });
     }
 

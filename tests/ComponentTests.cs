@@ -127,14 +127,15 @@ public class ComponentTests
 		World.Reset();
 		var root = World.Obj("body", null, false);
 		var bones = Array.ConvertAll(new[] { "b0", "b1", "b2" }, n => World.Obj(n, root).transform);
-		SkinnedMeshRenderer Part(int verts, params Transform[] bs)
+		SkinnedMeshRenderer Part(int verts, params Transform[] bs) => Part2(root, verts, true, bs);
+		SkinnedMeshRenderer Part2(GameObject root, int verts, bool tex, params Transform[] bs)
 		{
 			var r = World.Obj("part" + verts, root).AddComponent<SkinnedMeshRenderer>();
 			var m = new Mesh { vertices = new Vector3[verts], uv = new Vector2[verts], boneWeights = new BoneWeight[verts] };
 			for (int i = 0; i < verts; i++) { m.uv[i] = Vector2.one; m.boneWeights[i].boneIndex0 = bs.Length - 1; }
 			r.sharedMesh = m;
 			r.bones = bs;
-			r.sharedMaterial = new Material(Shader.Find("Diffuse")) { mainTexture = new Texture2D(64, 64) };
+			r.sharedMaterial = new Material(Shader.Find("Diffuse")) { mainTexture = tex ? new Texture2D(64, 64) : null };
 			return r;
 		}
 		var a = Part(3, bones[0], bones[1]);
@@ -149,6 +150,18 @@ public class ComponentTests
 		Assert.Equal(new[] { 1, 1, 1, 2, 2 }, Array.ConvertAll(s.sharedMesh.boneWeights, w => w.boneIndex0));
 		Assert.Equal(new[] { 0.5f, 0.5f, 0.5f, 1f, 1f }, Array.ConvertAll(s.sharedMesh.uv, u => u.x));
 		Assert.Equal(128, s.sharedMaterial.mainTexture.width);
+
+		var body = World.Obj("body2", null, false);
+		var bone = World.Obj("b", body).transform;
+		Part2(body, 1, false, bone);
+		Part2(body, 1, true, bone);
+		body.transform.position = new Vector3(5, 0, 0);
+		body.AddComponent<SkinnedMeshCombiner>();
+		body.SetActive(true);
+		World.Frames(1);
+		var mesh = body.GetComponent<SkinnedMeshRenderer>().sharedMesh;
+		Assert.Equal(1f, mesh.uv[1].x);
+		Assert.True(new Vector3(5, 0, 0) == (bone.localToWorldMatrix * mesh.bindposes[0]).MultiplyPoint3x4(mesh.vertices[0]));
 	}
 
 	[Fact]
