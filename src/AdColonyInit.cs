@@ -45,7 +45,11 @@ public class AdColonyInit : MonoBehaviour
 	void Start ()
 	{
 		audios = new List<AudioSource>();
+#if UNITY_IOS
+		Initialize(version, iOS_appId, iOS_zoneIds, iOS_v4vcIds);
+#else
 		Initialize(version, Android_appId, Android_zoneIds, Android_v4vcIds);
+#endif
 	}
 	void Initialize (string version, string appId, List<string> zoneIds, List<string> v4vcIds)
 	{

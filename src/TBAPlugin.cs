@@ -44,9 +44,10 @@ public class TBAPlugin : MonoBehaviour {
 	}
 
 	void OnEnable() {
-		if (!isInitialized) {
-			// Runs once per instance; isInitialized keeps a later re-enable from subscribing the
-			// handlers twice, which would fire every callback twice.
+		if (!isInitialized && instance == this) {
+			// Runs once, on the kept instance only (a duplicate has no BatchPlugin); isInitialized
+			// keeps a later re-enable from subscribing the handlers twice, which would fire every
+			// callback twice.
 			Initialize ();
 			AutoRestore ();
 		}

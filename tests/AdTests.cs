@@ -115,6 +115,7 @@ public class AdTests
 			Assert.Single(tba.GetComponents<BatchPlugin>());
 			Assert.Null(two.GetComponent<TBAPlugin>());
 			Assert.Null(two.GetComponent<BatchPlugin>());
+			Assert.DoesNotContain(Host.Logs, l => l.StartsWith("Exception"));
 			Assert.Contains("[TBA][dev mode][valid key]", Host.Logs);
 			Assert.Contains("BatchPlugin.StartPlugin " + key, Host.Logs);
 			Assert.Contains("[TBA][AutoRestore] Success: 0", Host.Logs);
