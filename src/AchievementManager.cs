@@ -61,10 +61,11 @@ public class AchievementManager : MonoBehaviour
 	
 	void Awake()
 	{
-		// Destroys only this component on a duplicate; its GameObject is still kept across loads.
+		// Destroys only this component on a duplicate; its GameObject stays with its own scene.
 		if(m_Instance != null)
 			Destroy(this);
-		DontDestroyOnLoad(gameObject);
+		else
+			DontDestroyOnLoad(gameObject);
 	}
 	
 	void Init()

@@ -20,6 +20,7 @@ public class ChartboostManager : MonoBehaviour
 	#endregion
 
 	bool hasShown = false;
+	bool delegatesSet = false;
 	/// <summary>
 	/// A duplicate destroys its whole GameObject, so any other components on that object go with
 	/// it.
@@ -39,12 +40,16 @@ public class ChartboostManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Delegates are added with += each time this runs, so disabling and re-enabling the object
-	/// registers every handler again and doubles its log lines.
+	/// Only the kept instance adds the delegates, and only once: a duplicate's OnEnable still runs
+	/// before its deferred Destroy, and a re-enable would register every handler again.
 	/// </summary>
 	void OnEnable()
 	{
-		SetupDelegates();
+		if (mInstance == this && !delegatesSet)
+		{
+			SetupDelegates();
+			delegatesSet = true;
+		}
 	}
 	void Start ()
 	{

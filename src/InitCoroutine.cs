@@ -113,6 +113,7 @@ public class InitCoroutine : MonoBehaviour
         {
             Debug.Log("Fetch remote image fail: " + www.error);
         }
+        www.Dispose();
     }
 
 }

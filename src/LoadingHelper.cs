@@ -43,7 +43,7 @@ public class LoadingHelper : MonoBehaviour
             {
                 LoadingManager.onLoading();
             }
-            catch { }
+            catch (System.Exception e) { Debug.LogException(e); }
         }
 
         while (!async.isDone)
@@ -57,7 +57,7 @@ public class LoadingHelper : MonoBehaviour
             {
                 LoadingManager.onLoaded();
             }
-            catch { }
+            catch (System.Exception e) { Debug.LogException(e); }
         }
 
         // When false, the loading screen stays until something sets shouLoadNext to true.
@@ -90,7 +90,7 @@ public class LoadingHelper : MonoBehaviour
             {
                 LoadingManager.afterLoaded();
             }
-            catch { }
+            catch (System.Exception e) { Debug.LogException(e); }
         }
 
 

@@ -130,6 +130,7 @@ public class MainMenuUIController : MonoBehaviour {
         // Unloading with true also frees the objects loaded from the bundle, so the atlas
         // references are cleared just before.
         mainUIAtlas.assetBundle.Unload(true);
+        mainUIAtlas.Dispose();
         mainUIAtlas = null;
         Resources.UnloadUnusedAssets();
     }

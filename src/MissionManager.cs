@@ -224,10 +224,9 @@ public class MissionManager : MonoBehaviour
     /// </summary>
     void Awake()
     {
-        // A duplicate component is destroyed, but its GameObject is still marked
-        // DontDestroyOnLoad.
+        // A duplicate component is destroyed, and its GameObject stays with its own scene.
         if (m_Instance != null) Destroy(this);
-        DontDestroyOnLoad(gameObject);
+        else DontDestroyOnLoad(gameObject);
     }
 
     #endregion
@@ -268,9 +267,11 @@ public class MissionManager : MonoBehaviour
             GameController.PlusOrMinusPlayerCash(-toSkip.CurrentSkipPrice);
             success = true;
 
-            // The order matters. The mission is marked inactive and moved to its next step, which
-            // resets its progress, before a replacement is drawn. That way it can be queued again
-            // later and cannot be drawn as its own replacement.
+            // The order matters. An empty queue is refilled while the mission is still active; then
+            // the mission is marked inactive and moved to its next step, which resets its progress,
+            // before a replacement is drawn. That way it can be queued again later and is drawn as
+            // its own replacement only when no other mission of the map is waiting.
+            if (Instance.mapMissionsQueue[toSkip.Map].Count == 0) Instance.RandomRenewMissionsQueue(toSkip.Map);
             toSkip.Active = false;
             toSkip.CurrentStep += 1;
 
@@ -506,8 +507,8 @@ public class MissionManager : MonoBehaviour
 
     /// <summary>
     /// MissionModel completions only show a message. Friend-mission completions also remove the
-    /// friend from memory and from the saved id list, although that list is only written out during
-    /// InitFacebookMissions.
+    /// friend from memory and from the saved id list, which xDataPrefs holds since
+    /// InitFacebookMissions and writes out at every SaveAll.
     /// </summary>
     private void OnMissionComplete(BaseMissionModel bModel)
     {

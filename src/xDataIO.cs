@@ -88,9 +88,9 @@ public static class xDataIO
 	public static void Save (string path, string data)
 	{
 		Directory.CreateDirectory (Path.GetDirectoryName (path));
-		StreamWriter SW = File.CreateText (path);	
-		SW.Write (Encrypt (data));
-		SW.Close ();
+		using (StreamWriter SW = File.CreateText (path)) {
+			SW.Write (Encrypt (data));
+		}
 	}
 	
 	public static string Load (string path)

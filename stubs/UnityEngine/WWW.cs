@@ -19,6 +19,7 @@ namespace UnityEngine
 			else error = "Couldn't open file " + path;
 		}
 		public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
+		public void Dispose() { }
 
 		static int BigEndian(byte[] b, int i) => b[i] << 24 | b[i + 1] << 16 | b[i + 2] << 8 | b[i + 3];
 		public Texture2D texture => bytes.Length >= 24 && bytes[1] == 'P' && bytes[2] == 'N' && bytes[3] == 'G'
