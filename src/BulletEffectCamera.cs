@@ -124,6 +124,12 @@ public class BulletEffectCamera : MonoBehaviour
         m_GameObject.SetActive(false);
     }
 
+    void OnDestroy()
+    {
+        GamingManager.RestartDelegate -= Restart;
+        GamingManager.ReviveDelegate -= Restart;
+    }
+
     private void Restart()
     {
         if (m_GameObject.activeInHierarchy)

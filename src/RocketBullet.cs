@@ -20,6 +20,8 @@ public class RocketBullet : MonoBehaviour
 	public float Range = 100f;
 	
 	protected SphereCollider c;
+	
+	private vp_Timer.Handle fallbackHandle = new vp_Timer.Handle();
 
 	public GameObject ExplosionSpawnItem
 	{
@@ -101,13 +103,14 @@ public class RocketBullet : MonoBehaviour
 		m_rigidbody.AddRelativeForce(Vector3.forward * 1500);
 		
 		// Five-second fallback that explodes a rocket that hit nothing. The activeInHierarchy
-		// check skips rockets that were already despawned by a hit.
+		// check skips rockets that were already despawned by a hit; firing again replaces the
+		// last flight's fallback, so a reused rocket keeps its full five seconds.
 		vp_Timer.In(5, delegate {
 			if(m_gameObject.activeInHierarchy){
 				// Passing null is fine because OnTriggerEnter never reads other.
 				OnTriggerEnter(null);
 			}
-		});
+		}, fallbackHandle);
 	}
 	
 	void OnTriggerEnter(Collider other)

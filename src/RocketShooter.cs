@@ -43,7 +43,9 @@ public class RocketShooter : FPSWeaponShooter {
 	{
 		base.Activate ();
 		
-		Bullet.Range = 100;
+		if (Bullet != null) {
+			Bullet.Range = 100;
+		}
 	}
 	
 	protected override void SpawnProjectiles()

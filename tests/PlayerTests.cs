@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Reflection;
 using PathologicalGames;
 using UnityEngine;
 using Xunit;
@@ -268,7 +270,7 @@ public class PlayerTests
 		Run(0.5f);
 		Assert.Equal((false, false, false, 2), (a.isAlive, b.isAlive, rocket.activeSelf, GamingManager.KilledZombiesCount));
 		Tap("Reload");
-		Run(5);
+		Run(2.5f);
 		Assert.True(rocket.activeSelf);
 		M.Camera.Yaw = -90;
 		F();
@@ -277,6 +279,7 @@ public class PlayerTests
 		Assert.Empty(Object.FindObjectsOfType<FPSExplosion>());
 		Run(0.6f);
 		Assert.True(Object.FindObjectOfType<FPSExplosion>().transform.position.x < -100);
+		World.Obj("NoModel", M.Camera.gameObject).AddComponent<RocketShooter>().Activate();
 	}
 
 	[Fact]
@@ -298,6 +301,10 @@ public class PlayerTests
 		P.ExplosionEffectToPosition.Send(Vector3.zero);
 		GamingManager.Revive();
 		Assert.False(P.Freeze.Active || bec.gameObject.activeSelf);
+		Object.Destroy(bec.gameObject);
+		F();
+		foreach(var ev in new[] { "RestartDelegate", "ReviveDelegate" })
+			Assert.DoesNotContain(bec, ((Delegate)typeof(GamingManager).GetField(ev, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))?.GetInvocationList().Select(d => d.Target) ?? []);
 	}
 
 	[Fact]
