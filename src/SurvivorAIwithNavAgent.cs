@@ -198,6 +198,9 @@ public class SurvivorAiWithNavAgent : SurvivorDamageHandler, IBase, ISurvivorAI
 
         Agent.speed = MoveSpeed;
         Agent.velocity = Vector3.zero;
+        // An explosion's coroutine stops with the object, so its end is restored here.
+        Agent.Resume();
+        if (_rigidbody != null) _rigidbody.isKinematic = true;
 
         GamingManager.CharactorsCount--;
     }

@@ -58,8 +58,10 @@ public class SurvivorDamageHandler : HumanoidEnemyDamageHandler
     /// </summary>
     protected override void RemoveBulletHoles()
     {
-        foreach (Transform tran in transform)
+        // Goes backwards by index: a despawned hole leaves the children, which would skip the next one.
+        for (int i = transform.childCount - 1; i >= 0; i--)
         {
+            Transform tran = transform.GetChild(i);
             var bulletholes = tran.GetComponents<MobileHitscanBullet>();
             if (bulletholes.Length > 0)
             {

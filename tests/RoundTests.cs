@@ -199,9 +199,11 @@ public class RoundTests
 		fb.GetComponent<FacebookSurvivorsSpawnPoint>().EnemyWaves[0].Duration = 1;
 		m.Survivor.transform.position = new Vector3(20, 0, 5);
 
-		var man = Spawn(World.MapSurvivor<SurvivorAiWithNavAgent>("Man"), -20, 40);
+		var manPrefab = World.MapSurvivor<SurvivorAiWithNavAgent>("Man");
+		var man = Spawn(manPrefab, -20, 40);
 		var shown = new Messages();
 		GamingManager.Player.Register(shown);
+		man.SetExploasion();
 		man.PlayerCauseDamage(4);
 		man.PlayerCauseDamage(6);
 		Assert.Equal(new[] { "lb-dontshootsurvivors", "lb-dontshootsurvivors" }, shown.All);
@@ -220,6 +222,12 @@ public class RoundTests
 		Assert.Equal(1, Mission(MissionType.ProtectAnySurvivorsCountInAllGame));
 		Assert.Equal(1, GamingManager.SavedFriendsCount);
 		Assert.True(mission.IsCompleted);
+		Assert.Same(man, Spawn(manPrefab, -20, 40));
+		Assert.False(man.GetComponent<NavMeshAgent>().isStopped || !man.GetComponent<Rigidbody>().isKinematic);
+		var holes = new[] { 1, 2 }.Select(i => PoolManager.Pools["Projectile"].Spawn(m.Weapons[0].ProjectilePrefab.transform, Vector3.zero, Quaternion.identity)).ToList();
+		holes.ForEach(h => h.parent = man.transform);
+		man.SurvivorSaved();
+		Assert.Empty(man.GetComponentsInChildren<MobileHitscanBullet>(true));
 	}
 
 	[Fact]

@@ -34,7 +34,8 @@ namespace UnityEngine
 		public Transform root { get { var t = this; while (t.parentField != null) t = t.parentField; return t; } }
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
-		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
+		// As in Unity, by live index: a child that leaves during the loop shifts the ones after it.
+		public IEnumerator GetEnumerator() { for (int i = 0; i < children.Count; i++) yield return children[i]; }
 		public Transform Find(string name)
 		{
 			var t = this;
