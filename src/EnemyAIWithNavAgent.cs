@@ -21,6 +21,7 @@ public class EnemyAIWithNavAgent : HumanoidEnemyDamageHandler,IEnemyAI,IBase
 	private object lockObj = new object();
 
 	vp_Timer.Handle damageRecoverHandler = new vp_Timer.Handle();
+	vp_Timer.Handle attackHandler = new vp_Timer.Handle();
 
 	public float MoveSpeed = 4;
 	public float DamageSpeedRecoveryDuration = 2;
@@ -38,6 +39,7 @@ public class EnemyAIWithNavAgent : HumanoidEnemyDamageHandler,IEnemyAI,IBase
 	public float PlayWalkingAudioFrequence = 5;
 	public AudioClip[] WalkingAudios;
 	private float m_playWalkingAudio;
+	private float m_moveSpeed;
 
 	/// <summary>
 	/// Looked up lazily. If the object has no NavMeshAgent, one is added so callers never get null.
@@ -132,6 +134,7 @@ public class EnemyAIWithNavAgent : HumanoidEnemyDamageHandler,IEnemyAI,IBase
 		}
 		Agent.speed = MoveSpeed * multiper;
 		Agent.acceleration = MoveSpeed * multiper;
+		m_moveSpeed = Agent.speed;
 	}
 
 	/// <summary>
@@ -160,7 +163,7 @@ public class EnemyAIWithNavAgent : HumanoidEnemyDamageHandler,IEnemyAI,IBase
 	}
 
 	protected override void OnSpawned() {
-		this.Start ();
+		base.OnSpawned ();
 	}
 
 	protected virtual void OnEnable() {
@@ -185,7 +188,7 @@ public class EnemyAIWithNavAgent : HumanoidEnemyDamageHandler,IEnemyAI,IBase
 		foreach (Transform child in _transform) {
 			child.localPosition = Vector3.zero;
 		}
-		Agent.speed = MoveSpeed;
+		Agent.speed = m_moveSpeed;
 		Agent.velocity = Vector3.zero;
 		_transform.position = new Vector3 (9999, 9999, 9999);
 		GamingManager.CharactorsCount--;
@@ -344,6 +347,10 @@ public class EnemyAIWithNavAgent : HumanoidEnemyDamageHandler,IEnemyAI,IBase
 
 	private void StartAttackTargetSurvivor()
 	{
+		// An attack chain still running keeps its pace; a second one would hit twice as often.
+		if (attackHandler.Active) {
+			return;
+		}
 		_transform.LookAt (currentSurvivorTarget.SurvivorTransform);
 		currentSurvivorTarget.AttackedByEnemy (this);
 		DoAttackTargetSurvivor ();
@@ -359,11 +366,13 @@ public class EnemyAIWithNavAgent : HumanoidEnemyDamageHandler,IEnemyAI,IBase
 			AIState = EnemyAIState.Attacking;
 			currentSurvivorTarget.ZombieCauseDamage (AttackDamage);
 			if (currentSurvivorTarget.isAlive && ((currentSurvivorTarget.SurvivorTransform.position - _transform.position).sqrMagnitude <= AttackRange * AttackRange)) {
-				vp_Timer.In (AttackFrequency, DoAttackTargetSurvivor);
+				vp_Timer.In (AttackFrequency, DoAttackTargetSurvivor, attackHandler);
 				} else {
 					vp_Timer.In (AttackFrequency, () => {
 						currentSurvivorTarget = null;
-						AIState = EnemyAIState.Init;
+						if (AIState != EnemyAIState.Dead && AIState != EnemyAIState.Freezing) {
+							AIState = EnemyAIState.Init;
+						}
 					});
 				}
 		}
@@ -371,6 +380,9 @@ public class EnemyAIWithNavAgent : HumanoidEnemyDamageHandler,IEnemyAI,IBase
 
 	private void StartAttackTargetBuilding()
 	{
+		if (attackHandler.Active) {
+			return;
+		}
 		DoAttackTargetBuilding();
 	}
 	
@@ -380,18 +392,20 @@ public class EnemyAIWithNavAgent : HumanoidEnemyDamageHandler,IEnemyAI,IBase
 			AIState = EnemyAIState.Attacking;
 			currentBuildingTarget.Damage (AttackDamage);
 			if (currentBuildingTarget.isAlive) {
-				vp_Timer.In (AttackFrequency, DoAttackTargetBuilding);
+				vp_Timer.In (AttackFrequency, DoAttackTargetBuilding, attackHandler);
 			} else {
 				vp_Timer.In (AttackFrequency, () => {
 					currentBuildingTarget = null;
-					AIState = EnemyAIState.Init;
+					if (AIState != EnemyAIState.Dead && AIState != EnemyAIState.Freezing) {
+						AIState = EnemyAIState.Init;
+					}
 				});
 			}
 		}
 	}
 
 	/// <summary>
-	/// Ignored for dead or succeeded enemies. Unfreezing resets the base speed and looks for a
+	/// Ignored for dead or succeeded enemies. Unfreezing restores the walking speed and looks for a
 	/// target at once.
 	/// </summary>
 	private void FreezeEnemy(bool isFreeze)
@@ -409,7 +423,7 @@ public class EnemyAIWithNavAgent : HumanoidEnemyDamageHandler,IEnemyAI,IBase
 				Agent.velocity = Vector3.zero;
 			} else {
 				this.AIState = EnemyAIState.Init;
-				Agent.speed = MoveSpeed;
+				Agent.speed = m_moveSpeed;
 				RefreshTheTarget ();
 			}
 		}
@@ -437,7 +451,7 @@ public class EnemyAIWithNavAgent : HumanoidEnemyDamageHandler,IEnemyAI,IBase
 		MissionManager.SimpleReportEnemyKills (GameController.CurrentPlayingMap, 1, isHeadShot, this.name);
 	}
 
-	void OnDestroy()
+	protected virtual void OnDestroy()
 	{
 		GamingManager.DoFreezeEnemies -= this.FreezeEnemy;
 		GamingManager.FreezeAllDelegate -= this.FreezeEnemy;
@@ -469,7 +483,7 @@ public class EnemyAIWithNavAgent : HumanoidEnemyDamageHandler,IEnemyAI,IBase
 	private void recoverSpeed()
 	{
 		if (AIState != EnemyAIState.Dead && AIState != EnemyAIState.Freezing) {
-			Agent.speed = MoveSpeed;
+			Agent.speed = m_moveSpeed;
 			AIState = EnemyAIState.Init;
 		}
 	}

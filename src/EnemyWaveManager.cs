@@ -83,17 +83,25 @@ public class EnemyWaveManager : MonoBehaviour
 
 	private void Restart()
 	{
+		if (!enabled) {
+			return;
+		}
 		handle.Cancel ();
 		timerHandler.Cancel ();
 		Start ();
 	}
 
 	/// <summary>
-	/// The event is static and outlives this object, so every subscriber is removed here.
+	/// The event is static and outlives this object, so every subscriber is removed here. The wave
+	/// and passed-time timers outlive it too, so they are cancelled.
 	/// </summary>
 	private void OnDestroy()
 	{
 		GamingManager.RestartDelegate -= Restart;
+		if (handle != null) {
+			handle.Cancel ();
+		}
+		timerHandler.Cancel ();
 		if (DoEnemyWave != null) {
 			foreach (System.Action<int> temp in DoEnemyWave.GetInvocationList()) {
 				DoEnemyWave -= temp;

@@ -42,7 +42,8 @@ public class HumanoidEnemyDamageHandler : vp_DamageHandler
 
     protected virtual void OnSpawned()
     {
-        // Pooled reuse reruns the same respawn check as a fresh start.
+        // Pooled reuse reruns the same respawn check as a fresh start, at the spot it is spawned at.
+        m_StartPosition = transform.position;
         Start();
     }
 
@@ -71,6 +72,7 @@ public class HumanoidEnemyDamageHandler : vp_DamageHandler
     protected override void Reset()
     {
         m_CurrentHealth = MaxHealth;
+        transform.position = m_StartPosition;
         if (rigidbody != null && !rigidbody.isKinematic)
         {
             rigidbody.angularVelocity = Vector3.zero;
@@ -111,7 +113,8 @@ public class HumanoidEnemyDamageHandler : vp_DamageHandler
 
 		// Pooled instances go back to the "Humanoid" pool; enemies placed in the scene are only
 		// deactivated.
-		if(PoolManager.Pools["Humanoid"].IsSpawned(this.transform))
+		bool pooled = PoolManager.Pools["Humanoid"].IsSpawned(this.transform);
+		if(pooled)
 		{
 		    PoolManager.Pools["Humanoid"].Despawn(this.transform);
 		}
@@ -135,8 +138,8 @@ public class HumanoidEnemyDamageHandler : vp_DamageHandler
         }		
 
 
-		// respawn this enemy after a while
-		if(Respawns)
+		// respawn this enemy after a while; a pooled one comes back only through its pool
+		if(Respawns && !pooled)
 			vp_Timer.In(Random.Range(MinRespawnTime, MaxRespawnTime), Respawn);
     }
 }

@@ -17,6 +17,12 @@ public class PatrolEnemyAIWithNavAgent : EnemyAIWithNavAgent
         GamingManager.RestartDelegate += Restart;
     }
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        GamingManager.RestartDelegate -= Restart;
+    }
+
     private bool isSpawned = false;
 
     protected override void OnSpawned()

@@ -59,6 +59,12 @@ public class RoundTests
 		Assert.Equal(4, GamingManager.Waves);
 		Assert.Equal(7, GamingManager.PassedTime);
 		Assert.Equal("00:07", label.text);
+		World.Add<EnemyWaveManager>(null, w => { w.waves = m.Waves.waves; w.enabled = false; });
+		Object.Destroy(m.Waves.gameObject);
+		World.Frames(1);
+		GamingManager.Restart();
+		World.Run(5f);
+		Assert.Equal(new[] { 0, 7 }, new[] { GamingManager.Waves, GamingManager.PassedTime });
 	}
 
 	[Fact]
@@ -104,7 +110,14 @@ public class RoundTests
 		Assert.Equal(90, GamingManager.BaseBuildingHealth);
 		World.Run(1f);
 		Assert.Equal(80, GamingManager.BaseBuildingHealth);
+		a.PlayerCauseDamage(1);
+		World.Run(0.2f);
+		a.PlayerCauseDamage(1);
+		World.Run(0.8f);
+		Assert.Equal(70, GamingManager.BaseBuildingHealth);
+		a.PlayerCauseDamage(8);
 
+		GameController.CurrentPlayingMap = GameMap.DailyMap;
 		var b = Spawn(m.EnemyPrefab, -20, 30);
 		World.Run(0.5f);
 		b.PlayerCauseDamage(1);
@@ -113,6 +126,7 @@ public class RoundTests
 		Assert.Equal(at, b.transform.position);
 		World.Run(0.7f);
 		Assert.NotEqual(at, b.transform.position);
+		Assert.Equal(8f, b.GetComponent<NavMeshAgent>().speed);
 
 		m.Survivor.transform.position = new Vector3(-10, 0, 20);
 		var c = Spawn(m.EnemyPrefab, -10, 28);
@@ -134,10 +148,30 @@ public class RoundTests
 	}
 
 	[Fact]
+	public void AnEnemyKilledRightAfterItsTargetFallsStaysDead()
+	{
+		var m = Round(false);
+		foreach(var (x, z, fell) in new (float, float, System.Func<bool>)[] { (20, 42, () => !m.Survivor.isAlive), (0, 2, () => !m.Base.isAlive) })
+		{
+			GamingManager.BaseBuildingHealth = 10;
+			var e = Spawn(m.EnemyPrefab, x, z);
+			e.MinDeathDelay = e.MaxDeathDelay = 3;
+			while(e.isAlive && Time.time < 30f)
+			{
+				World.Frames(1);
+				if(fell()) e.PlayerCauseDamage(10);
+			}
+			World.Run(1.5f);
+			Assert.Equal(EnemyAIState.Dead, e.AIState);
+		}
+	}
+
+	[Fact]
 	public void PatrolEnemiesWanderThePatrolPointsUntilASurvivorIsInRange()
 	{
 		var m = Round(false);
-		var ai = Spawn(World.MapEnemy<PatrolEnemyAIWithNavAgent>("Patrol"), 0, 10);
+		var prefab = World.MapEnemy<PatrolEnemyAIWithNavAgent>("Patrol");
+		var ai = Spawn(prefab, 0, 10);
 		var p = ai.gameObject;
 		ai.AttackDamage = 1;
 		var points = m.Gaming.PatrolPoints.Select(t => t.position).ToList();
@@ -149,6 +183,12 @@ public class RoundTests
 		m.Survivor.transform.position = p.transform.position + new Vector3(0, 0, 5);
 		World.Run(1f);
 		Assert.Contains(ai.AIState, new[] { EnemyAIState.Following, EnemyAIState.Attacking });
+		var placed = ((GameObject)Object.Instantiate(prefab.gameObject)).GetComponent<PatrolEnemyAIWithNavAgent>();
+		World.Frames(1);
+		Object.Destroy(placed.gameObject);
+		World.Frames(1);
+		GamingManager.Restart();
+		Assert.DoesNotContain(placed, GamingManager.Enemies);
 	}
 
 	[Fact]
@@ -164,6 +204,7 @@ public class RoundTests
 		var placed = ((GameObject)Object.Instantiate(m.EnemyPrefab.gameObject, new Vector3(5, 0, 25), Quaternion.identity)).GetComponent<EnemyAIWithNavAgent>();
 		World.Frames(1);
 		Assert.Equal(count + 2, GamingManager.CharactorsCount);
+		a.Respawns = placed.Respawns = true;
 		a.PlayerCauseDamage(4);
 		a.PlayerCauseDamage(6, true);
 		a.PlayerCauseDamage(6);
@@ -181,6 +222,10 @@ public class RoundTests
 		Assert.Equal(count, GamingManager.CharactorsCount);
 		Assert.Equal(4, changes);
 		GamingManager.OnCharactorsCountChange -= on;
+		World.Run(3f);
+		Assert.False(a.gameObject.activeSelf);
+		Assert.Equal(new Vector3(5, 0, 25), placed.transform.position);
+		Assert.Equal(new Vector3(7, 0, 9), Spawn(m.EnemyPrefab, 7, 9).transform.position);
 	}
 
 	[Fact]
