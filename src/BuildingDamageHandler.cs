@@ -153,8 +153,10 @@ public class BuildingDamageHandler : vp_DamageHandler,IBase,IBuilding {
 	/// </summary>
 	protected override void RemoveBulletHoles()
 	{
-		foreach (Transform t in transform)
+		// Goes backwards by index: a despawned hole leaves the children, which would skip the next one.
+		for (int i = transform.childCount - 1; i >= 0; i--)
 		{
+			Transform t = transform.GetChild(i);
 			MobileHitscanBullet[] bullets = t.GetComponents<MobileHitscanBullet>();
 			
 			// Only active children that carry MobileHitscanBullet are despawned.

@@ -300,9 +300,11 @@ public class RoundTests
 		World.Run(13.2f);
 		var e = Object.FindObjectsOfType<EnemyAIWithNavAgent>()[0];
 		GamingManager.KilledZombiesCount = GamingManager.Score = 3;
+		new[] { 1, 2 }.ToList().ForEach(i => PoolManager.Pools["Projectile"].Spawn(m.Weapons[0].ProjectilePrefab.transform, Vector3.zero, Quaternion.identity).parent = m.Base.transform);
 		m.Base.Damage(100);
 		World.Frames(2);
 		Assert.False(m.Base.gameObject.activeSelf);
+		Assert.Empty(m.Base.GetComponentsInChildren<MobileHitscanBullet>(true));
 		Assert.NotNull(World.Current<ReviveUIState>());
 		Assert.Equal(9, e.GetComponent<NavMeshAgent>().walkableMask);
 		e.GetComponent<NavMeshAgent>().walkableMask = 1;
