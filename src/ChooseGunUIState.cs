@@ -838,11 +838,11 @@ public class ChooseGunUIState : UIState
         // A next-level value of 0 marks the max level, shown as "Max".
         if (currentNextValue == 0)
         {
-            text = string.Format("{0:N0} [FFD701]Max[-]", currentValue);
+            text = string.Format("{0:0.#} [FFD701]Max[-]", currentValue);
         }
         else
         {
-            text = string.Format("{0:N0} >> [FFD701]{1:N0}[-]", currentValue, currentNextValue);
+            text = string.Format("{0:0.#} >> [FFD701]{1:0.#}[-]", currentValue, currentNextValue);
         }
         slider.SetLabelText(text);
     }

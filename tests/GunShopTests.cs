@@ -64,7 +64,7 @@ public class GunShopTests
 		var slider = shop.DamageSlider.GetComponent<UISlider>();
 		Assert.Equal(Mathf.RoundToInt(m40.MaxLevelDamage / 320 * 100), slider.backgroundWidget.width);
 		Assert.Equal(m40.CurrentDamage / m40.MaxLevelDamage, slider.value, 4);
-		Assert.Equal(string.Format("{0:N0} >> [FFD701]{1:N0}[-]", m40.CurrentDamage, m40.NextLevelDamage), shop.DamageSlider.label.text);
+		Assert.Equal(string.Format("{0:0.#} >> [FFD701]{1:0.#}[-]", m40.CurrentDamage, m40.NextLevelDamage), shop.DamageSlider.label.text);
 		Assert.Equal(m40.CurrentMaxAmmo / m40.MaxLevelMaxAmmo, shop.AmmoSlider.GetComponent<UISlider>().value, 4);
 		Assert.Equal((5 - m40.CurrentReloadDuration) / (5 - m40.MaxLevelReloadDuration), shop.ReloadDurationSlider.GetComponent<UISlider>().value, 4);
 		Assert.True(shop.UpgradeButton.activeSelf);
@@ -158,7 +158,7 @@ public class GunShopTests
 			Assert.Equal(CGP.CaculateGunDamage(level, 100, GunTypes.SniperRifle), m40.CurrentDamage);
 			Assert.Equal(level < 5, shop.UpgradeButton.activeSelf);
 		}
-		Assert.Equal(string.Format("{0:N0} [FFD701]Max[-]", m40.CurrentDamage), shop.DamageSlider.label.text);
+		Assert.Equal(string.Format("{0:0.#} [FFD701]Max[-]", m40.CurrentDamage), shop.DamageSlider.label.text);
 		Assert.True(AchievementManager.Instance.Achievements[1].IsCompleted);
 		Assert.Null(World.Message);
 		NoExceptions();
