@@ -35,21 +35,21 @@ public class FPSCamera : vp_FPCamera
         // With a weight of 1 or less the divisor becomes 1, so the result is the move times the
         // weight: (4,2) at 0.5 gives (2,1).
         totalCount = Mathf.Max(1.0f, totalCount);
-        Vector2 vector2_1 = vp_Utility.NaNSafeVector2(totalMoveCount / totalCount);
+        Vector2 smoothMove = vp_Utility.NaNSafeVector2(totalMoveCount / totalCount);
 
-        float num = 0.0f;
-        float f1 = Mathf.Abs(vector2_1.x);
-        float f2 = Mathf.Abs(vector2_1.y);
+        float accelerationBonus = 0.0f;
+        float absX = Mathf.Abs(smoothMove.x);
+        float absY = Mathf.Abs(smoothMove.y);
         if (MouseAcceleration)
         {
-            float mouseAccelCoefficient = Mathf.Sqrt((f1 * f1) + (f2 * f2)) / Delta;
+            float mouseAccelCoefficient = Mathf.Sqrt((absX * absX) + (absY * absY)) / Delta;
             // Speed above MouseAccelerationThreshold is added to both sensitivities. Speed at or
             // below it adds nothing.
-            num = (mouseAccelCoefficient <= MouseAccelerationThreshold) ? 0.0f : mouseAccelCoefficient;
+            accelerationBonus = (mouseAccelCoefficient <= MouseAccelerationThreshold) ? 0.0f : mouseAccelCoefficient;
         }
 
-        Yaw += vector2_1.x * (MouseSensitivity.x + num);
-        Pitch -= vector2_1.y * (MouseSensitivity.y + num);
+        Yaw += smoothMove.x * (MouseSensitivity.x + accelerationBonus);
+        Pitch -= smoothMove.y * (MouseSensitivity.y + accelerationBonus);
 
         // Only one full turn is unwrapped before the yaw is clamped.
         if (Yaw < -360.0)

@@ -64,9 +64,9 @@ internal sealed class TimeEventHelper : UnityEngine.MonoBehaviour
 			TimeEventModel model = models[i];
 			if (!TimeEventManager.eventModels.Contains(model)) continue;
 			// Each event is compared with the clock it was scheduled on.
-			bool flag = (model.ignoreTimeScale && Time_realtimeSinceStartup >= model.endTime) ||
+			bool isDue = (model.ignoreTimeScale && Time_realtimeSinceStartup >= model.endTime) ||
                         (!model.ignoreTimeScale && Time_time >= model.endTime);
-			if (flag)
+			if (isDue)
 			{
 				// The callback runs before the repeat bookkeeping, so inside it the fields still
 				// describe this firing.
