@@ -69,9 +69,9 @@ public class PatrolEnemyAIWithNavAgent : EnemyAIWithNavAgent
                 // At most two enemies target a survivor; the rest keep patrolling.
                 if (item.EnemiesCount < 2 && item.isAlive)
                 {
-                    Vector3 sqr = item.SurvivorTransform.position - _transform.position;
+                    Vector3 offset = item.SurvivorTransform.position - _transform.position;
                     // Squared distances avoid a square root.
-                    if (sqr.sqrMagnitude <= SeekingRange * SeekingRange)
+                    if (offset.sqrMagnitude <= SeekingRange * SeekingRange)
                     {
                         currentSurvivorTarget = item;
                         currentAIState = EnemyAIState.Following;
@@ -96,15 +96,15 @@ public class PatrolEnemyAIWithNavAgent : EnemyAIWithNavAgent
                 currentAIState = EnemyAIState.Patrol;
                 isHandlered = false;
 
-                Vector3 hasCalucatedPoint;
+                Vector3 patrolPoint;
 
                 // Needs at least two distinct patrol points, or this loop never ends.
                 do
                 {
-                    hasCalucatedPoint = GamingManager.GetRandomPatrolEmemyTargetPosition();
+                    patrolPoint = GamingManager.GetRandomPatrolEmemyTargetPosition();
                 }
-                while (Agent.destination == hasCalucatedPoint);
-                return hasCalucatedPoint;
+                while (Agent.destination == patrolPoint);
+                return patrolPoint;
             }
         }
 

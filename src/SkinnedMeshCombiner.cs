@@ -13,15 +13,15 @@ public class SkinnedMeshCombiner : MonoBehaviour {
 		var boneWeights = new List<BoneWeight>();
 		var combineInstances = new List<CombineInstance>();
 		var textures = new List<Texture2D>();
-		int bones_per_vertex = 0;
+		int subMeshCount = 0;
 
 		foreach (SkinnedMeshRenderer renderer in meshFilters) {
 			// The total submesh count sets the length of vertexCount, which the loop below fills
 			// with one entry per renderer.
-			bones_per_vertex += renderer.sharedMesh.subMeshCount;
+			subMeshCount += renderer.sharedMesh.subMeshCount;
 		}
 
-		int[] vertexCount = new int[bones_per_vertex];
+		int[] vertexCount = new int[subMeshCount];
 
 		int bone_offset=0;
 		for(int k=0;k<meshFilters.Length;k++){
