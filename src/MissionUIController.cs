@@ -72,16 +72,13 @@ public class MissionUIController : MonoBehaviour {
         }
     }
 
-    private static Action<UIMessage.ConformEnum> wr;
-
     private void OnComplete(MissionModel mm, MissionUIItem item) {
         // Completions play one at a time: the finished row is removed and the next one starts.
         completedMissions.Remove(item);
         if (completedMissions.Count > 0) {
             completedMissions[0].PlayCompleteAnimation();
         }
-        MissionModel m = MissionManager.Complete(mm);
-        item.Model = m;
+        item.Model = MissionManager.Complete(mm);
         // The 1 second delay lets the completion animation be seen before the row slides out.
         item.PlayOutAnimation(item.PlayInAnimation, 1f);
     }

@@ -54,8 +54,7 @@ public class xDataFactory
 	{
 		var data = xDataIO.Load(GetDataPath());
 		if (!string.IsNullOrEmpty (data)) {
-			var obj = xDataIO.Deserialize<xDataPool> (data);
-			xObject = obj;
+			xObject = xDataIO.Deserialize<xDataPool> (data);
 			// deserialize class instance
 			if (!string.IsNullOrEmpty (xObject.instance)) {
 				xKey = xName;
