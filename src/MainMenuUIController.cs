@@ -45,14 +45,14 @@ public class MainMenuUIController : MonoBehaviour {
 
         // Panel 1 is always shown first, so a child whose name starts with "1" must exist or this
         // lookup throws.
-        UIPanelSwitcher.DropShow(panels[1], 0f);
+        UIPanelSwitcher.DropShow(panels[(int)MainMenuPanels.CreateUserUI], 0f);
 
         // On a return to the menu after a game has started, the first panel is switched away and
         // then destroyed once the transition ends.
         if (GameController.GameStarted) {
             SwitchPanels(MainMenuPanels.CreateUserUI, MainMenuPanels.MenuUI,
                 () => {
-                    Destroy(panels[1]);
+                    Destroy(panels[(int)MainMenuPanels.CreateUserUI]);
                 }
             );
         }
@@ -71,7 +71,7 @@ public class MainMenuUIController : MonoBehaviour {
         GameController.CurrentPlayingMap = ShoudLoadLevelName;
         // Panel 4 is the missions panel; the current map is set first so that panel reads it when
         // enabled.
-        GameObject p = panels[4];
+        GameObject p = panels[(int)MainMenuPanels.Mission];
         UIPanelSwitcher.DropShow(p, 0f);
     }
 

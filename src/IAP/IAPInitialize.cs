@@ -406,7 +406,7 @@ public class IAPInitialize : MonoBehaviour
                 return AvailableSkus;
             };
             var AvailableSkus2 = useCache ?
-                localFunc() : inventory.GetAllAvailableSkus().ConvertAll<SkuDetails>(skuDetails => (SkuDetails)skuDetails);
+                localFunc() : inventory.GetAllAvailableSkus().ConvertAll<SkuDetails>(skuDetails => skuDetails);
             if (AvailableSkus2.Count == 0)
             { Debug.LogError("NO Available Skus!"); }
             AvailableSkus2.ForEach(skuDetails =>
